@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PELVELIAItemNumeric
+{
+  public int id;
+  public string value;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PELVELIAMessageInfo
+{
+  public string id;
+  public string value;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PELVELIASkillRule
+{
+  public int id;
+  public string rule;
+}

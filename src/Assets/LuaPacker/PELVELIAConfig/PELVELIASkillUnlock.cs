@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PELVELIASkillUnlock
+{
+	public int level;
+	public int count;
+}

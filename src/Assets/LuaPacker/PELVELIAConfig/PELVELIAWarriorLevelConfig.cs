@@ -1,0 +1,5 @@
+public class PELVELIAWarriorLevelConfig
+{
+  public int id;
+  public string randomlevel;
+}

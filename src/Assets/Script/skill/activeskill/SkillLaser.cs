@@ -1,0 +1,9 @@
+using UnityEngine;
+
+// 激光
+public class SkillLaser : SkillBase
+{
+    public SkillLaser()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+public class UnitStateForbiddenJump : UnitStateBase
+{
+    public bool fromAnimal;
+
+    public UnitStateForbiddenJump()
+        : base()
+    {
+
+    }
+}
