@@ -1,5 +1,4 @@
 using UnityEngine;
-using ObjectDefines;
 
 public class DividePlayer : MonoBehaviour 
 {

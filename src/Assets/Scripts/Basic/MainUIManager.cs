@@ -143,7 +143,7 @@ public class MainUIManager : MonoBehaviour
         return go.activeSelf;
     }
 
-    public GameObject ShowPanel(PanelName name, bool bShow)
+    public GameObject ShowPanel(PanelName name, bool bShow = true)
     {
         GameObject go = GetPanel(name);
         go.SetActive(bShow);
@@ -381,7 +381,7 @@ public class MainUIManager : MonoBehaviour
         panel.ShowCustomMessageDialog(msg, callback, ok, bShowCancle);
         ShowPanel(PanelName.NoticePanel, true);
     }
-    public void ShowIndicatorPanel(bool bShow)
+    public void ShowIndicatorPanel(bool bShow = true)
     {
         ShowPanel(PanelName.IndicatorPanel, bShow);
     }

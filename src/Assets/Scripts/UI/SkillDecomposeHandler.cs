@@ -1,8 +1,6 @@
 using UnityEngine;
-using PELVELIALegendConfigTool;
 using System.Collections.Generic;
 using System.Linq;
-using Dft;
 
 public class SkillDecomposeHandler:InventoryPanel {
     private GameObject skillRecyclePanel;

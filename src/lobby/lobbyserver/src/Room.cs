@@ -1,4 +1,3 @@
-using Helper;
 
 namespace Lobby
 {

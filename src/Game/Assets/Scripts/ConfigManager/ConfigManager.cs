@@ -361,6 +361,7 @@ public class ConfigManager
     #region SkillUp
     public Dictionary<int, PELVELIASkillUpgradeConfig> GetSkillupConfigDict()
     {
+        InitSkillUpgradeConfig();
         return skillupconfigdict;
     }
     public PELVELIASkillUpgradeConfig GetSkillupConfigByID(int id)

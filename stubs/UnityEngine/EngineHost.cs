@@ -1,0 +1,39 @@
+// Stand-in for the Unity engine: the host's side (not Unity API), used by the player and the tests to drive the engine.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static partial class EngineHost
+	{
+		public static string ContentRoot;
+		public static string DataPath;
+		public static bool QuitRequested;
+
+		public static void RegisterScene(string name, System.Action build)
+		{
+			int i = Application.s_Scenes.FindIndex(p => p.Key == name);
+			KeyValuePair<string, System.Action> entry = new KeyValuePair<string, System.Action>(name, build);
+			if (i >= 0) Application.s_Scenes[i] = entry; else Application.s_Scenes.Add(entry);
+		}
+		public static void Step() { Engine.Step(); }
+		public static void Run(float seconds)
+		{
+			double end = Engine.s_Unscaled + seconds - 1e-6;
+			while (Engine.s_Unscaled < end) Engine.Step();
+		}
+		public static void PressKey(KeyCode key) { Input.Press(key); }
+		public static List<GameObject> RootObjects() { return Engine.Roots(); }
+		public static void Reset()
+		{
+			Engine.Reset();
+			Application.Reset();
+			Input.Reset();
+			Resources.Reset();
+			PlayerPrefs.Reset();
+			Random.Reset();
+			Time.timeScale = 1f;
+			Time.deltaTime = 0f;
+			QuitRequested = false;
+		}
+	}
+}
