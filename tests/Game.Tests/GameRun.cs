@@ -35,6 +35,7 @@ public sealed class GameRun : IDisposable
         Until(() => Find("SelectServerPanel/OKBtn") != null);
         Click("SelectServerPanel/OKBtn");
         Until(() => Find("MainPanel") != null && Label("Main_Str_CharacterName") != null);
+        Wait(1);
         return this;
     }
 

@@ -31,6 +31,21 @@ public class StartTests
             game.Click("MainPanel/Quest");
             Assert.NotNull(game.Find("MissionPanel"));
             Assert.Null(game.Find("MainPanel"));
+            game.Click("MissionPanel/CloseButton");
+            Assert.NotNull(game.Find("MainPanel"));
+            Assert.Null(game.Find("MissionPanel"));
+
+            game.Wait(3);
+            NGUIHost.Key(KeyCode.Escape);
+            game.Wait(0.1f);
+            NGUIHost.Key(KeyCode.Escape);
+            game.Wait(0.1f);
+            Assert.NotNull(game.Find("NoticePanel/MessageDialog"));
+
+            UserData.instance.UpdateData(UserData.UpdateType.Level, 2);
+            Assert.Equal("2", game.Label("LevelUpPanel/NewLevel"));
+            game.Click("LevelUpPanel/OKBtn");
+            Assert.Null(game.Find("LevelUpPanel"));
         }
     }
 }

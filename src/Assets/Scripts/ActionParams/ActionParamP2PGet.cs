@@ -1,12 +1,12 @@
 using UnityEngine;
 using JsonFx.Json;
 
-public class ActionParamP2PGet : BaseActionParam
+public class ActionParamP2PGetAll : BaseActionParam
 {
     public string peer;
     public string start,end;
 
-    public ActionParamP2PGet()
+    public ActionParamP2PGetAll()
     {
     }
     public override string GetActionURL()

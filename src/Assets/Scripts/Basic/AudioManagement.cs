@@ -9,6 +9,7 @@ public class SoundManager
     void Play(string clip) { lastplayed = clip; }
     public void StopAllSounds() { lastplayed = null; }
     public void PlayFX_alarm() { Play("alarm"); }
+    public void PlayFX_amethyste() { Play("amethyste"); }
     public void PlayFX_bomb() { Play("bomb"); }
     public void PlayFX_bounce() { Play("bounce"); }
     public void PlayFX_brokendesert_hit() { Play("brokendesert_hit"); }
@@ -19,10 +20,15 @@ public class SoundManager
     public void PlayFX_cube() { Play("cube"); }
     public void PlayFX_elasticity_forward() { Play("elasticity_forward"); }
     public void PlayFX_elasticity_up() { Play("elasticity_up"); }
+    public void PlayFX_emerald() { Play("emerald"); }
     public void PlayFX_end_fail() { Play("end_fail"); }
     public void PlayFX_end_flower() { Play("end_flower"); }
+    public void PlayFX_fly() { Play("fly"); }
+    public void PlayFX_flymagicbook() { Play("flymagicbook"); }
     public void PlayFX_fountain_stamp() { Play("fountain_stamp"); }
     public void PlayFX_hit(PELVELIACardConfig card) { Play("hit_" + card.sound); }
+    public void PlayFX_jump1() { Play("jump1"); }
+    public void PlayFX_jump2() { Play("jump2"); }
     public void PlayFX_missile() { Play("missile"); }
     public void PlayFX_monsterSkeleton_stamp() { Play("monsterSkeleton_stamp"); }
     public void PlayFX_monsterpig_stamp() { Play("monsterpig_stamp"); }
@@ -34,6 +40,7 @@ public class SoundManager
     public void PlayFX_preattack() { Play("preattack"); }
     public void PlayFX_preattack_sing() { Play("preattack_sing"); }
     public void PlayFX_revive() { Play("revive"); }
+    public void PlayFX_ruby() { Play("ruby"); }
     public void PlayFX_seal_stamp() { Play("seal_stamp"); }
     public void PlayFX_skill_changeanimal() { Play("skill_changeanimal"); }
     public void PlayFX_skill_fireball() { Play("skill_fireball"); }

@@ -68,7 +68,7 @@ public static class MonoBehaviourVisitor
 
 public static class GameObject_Hierarchy
 {
-    public static void ChangeParent(this GameObject child, GameObject parent, bool keepWorldPosition)
+    public static void ChangeParent(this GameObject child, GameObject parent, bool keepWorldPosition = false)
     {
         Vector3 pos = child.transform.position;
         child.transform.parent = parent != null ? parent.transform : null;

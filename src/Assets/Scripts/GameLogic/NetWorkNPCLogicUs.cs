@@ -128,10 +128,10 @@ public class NetworkNPCLogicUs : PlayerLogicBase {
         originspeedx      = CalculateBattleConfig.GetBaseRunningSpeed(leveldata, equip, advanceddata);
         originspeedvalue  = originspeedx;
         flyspeed          = CalculateBattleConfig.GetFlySpeed(equip);
-        flybuff           = CalculateBattleConfig.GetMaxFlyBuffValue(leveldata, equip, advanceddata);
+        flybuffmax        = CalculateBattleConfig.GetMaxFlyBuffValue(leveldata, equip, advanceddata);
         flybuffconsumeratio    = CalculateBattleConfig.GetFlyBuffConsumeSpeed(equip);
         flybuffincreaseratio   = CalculateBattleConfig.GetFlyBuffIncreaseSpeed();
-        speedbuff         = CalculateBattleConfig.GetMaxSpeedBuffValue(leveldata, equip, advanceddata);
+        speedbuffmax      = CalculateBattleConfig.GetMaxSpeedBuffValue(leveldata, equip, advanceddata);
         sprintspeedratio  = CalculateBattleConfig.GetSprintSpeedRatio(equip);
         hpresumevalue     = CalculateBattleConfig.GetHPResumeValue(equip);
         damageratio       = CalculateBattleConfig.GetDamageRatio(equip);

@@ -1087,7 +1087,7 @@ public class UIHandler : MonoBehaviour {
     {
         bool bshow = false;
         UserData userdata = UserData.instance;
-        if (userdata.battletype == UserData.BattleType.Arena && userdata.curpvestyle == UserData.PVEStyle.Cycle && userdata.currentworld == 1 && userdata.currentlevel >= 3 && userdata.currentlevel <= 5)
+        if (userdata.battletype == UserData.BattleType.PVE && userdata.curpvestyle == UserData.PVEStyle.Normal && userdata.currentworld == 1 && userdata.currentlevel >= 3 && userdata.currentlevel <= 5)
         {
             bshow = true;
         }

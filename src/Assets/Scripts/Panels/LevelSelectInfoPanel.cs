@@ -299,7 +299,7 @@ public class LevelSelectInfoPanel:BasePanel
         {
             int[] npclist = levelconfig.npclist;
             int count = npclist.Length;
-            int addValue =UserData.instance.curpvestyle == UserData.PVEStyle.Easy ? 0 : 4000;
+            int addValue =UserData.instance.curpvestyle == UserData.PVEStyle.Normal ? 0 : 4000;
             for (int i = 1; i <= count; i++)
             {
                 JSCNPCConfig npcconfig = NPCManager.instance.GetNPCConfigByID(npclist[i - 1] + addValue);
@@ -378,7 +378,7 @@ public class LevelSelectInfoPanel:BasePanel
         }
         if (userdata.energy < levelinfo.energy)
         {
-            if (userdata.battletype != UserData.BattleType.Ladder || userdata.battletype != UserData.BattleType.WarriorRoad)
+            if (userdata.battletype != UserData.BattleType.Ladder && userdata.battletype != UserData.BattleType.WarriorRoad)
             {
 
                 MainUIManager.instance.ShowMessageBox(NoticePanel.MessageType.BuyEnergy, null);
@@ -454,7 +454,7 @@ public class LevelSelectInfoPanel:BasePanel
         }
         else
         {
-            int addValue = UserData.instance.curpvestyle == UserData.PVEStyle.Easy ? 0 : 4000;
+            int addValue = UserData.instance.curpvestyle == UserData.PVEStyle.Normal ? 0 : 4000;
             panel.UpdateInfo(NPCManager.instance.GetNPCConfigByID(addValue + levelconfig.npclist[index]));
         }
     }
@@ -543,7 +543,7 @@ public class LevelSelectInfoPanel:BasePanel
                 userdata.UpdateData(UserData.UpdateType.Coin, ret.coin);
                 userdata.UpdateData(UserData.UpdateType.SkillPoint, ret.skillpoint);
                 userdata.UpdateData(UserData.UpdateType.Energy, ret.energy);
-                userdata.UpdateData(UserData.UpdateType.Exp, ret.coin);
+                userdata.UpdateData(UserData.UpdateType.Exp, ret.exp);
                 userdata.UpdateData(UserData.UpdateType.Level, ret.level);
                 userdata.UpdateData(UserData.UpdateType.DailyLevelCount, ret.dailylevelcount);
                 userdata.UpdateData(UserData.UpdateType.Inventory, ret.inventory);
@@ -584,7 +584,7 @@ public class LevelSelectInfoPanel:BasePanel
                 userdata.UpdateData(UserData.UpdateType.Coin, ret.coin);
                 userdata.UpdateData(UserData.UpdateType.SkillPoint, ret.skillpoint);
                 userdata.UpdateData(UserData.UpdateType.Energy, ret.energy);
-                userdata.UpdateData(UserData.UpdateType.Exp, ret.coin);
+                userdata.UpdateData(UserData.UpdateType.Exp, ret.exp);
                 userdata.UpdateData(UserData.UpdateType.Level, ret.level);
                 userdata.UpdateData(UserData.UpdateType.DailyLevelCount, ret.dailylevelcount);
                 userdata.UpdateData(UserData.UpdateType.Inventory, ret.inventory);

@@ -54,7 +54,7 @@ public class MissionConfirmPanel : MonoBehaviour
                 valuego.GetComponent<UILabel>().text = "X" + intarr[1];
                 GameObjectVisitor.FindChild(itemicongo, "decorate").SetActive(itemconfig.IsFragment());
                 ++index;
-                if (index == 3)
+                if (index > 3)
                     break;
             }
         }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class UIHelper
 {
-	public static void ResetAndPlayAnimation(GameObject gameobjct,bool tweenalpha,bool tweenpos,bool tweenscale)
+	public static void ResetAndPlayAnimation(GameObject gameobjct,bool tweenalpha = true,bool tweenpos = true,bool tweenscale = true)
 	{
 		if (tweenalpha)
 		{
@@ -66,7 +66,7 @@ public class UIHelper
 		}
 	}
 
-	public static void UpdateIconPrefab(GameObject go, string icon, bool frag, bool tic, int quality)
+	public static void UpdateIconPrefab(GameObject go, string icon, bool frag, bool tic = false, int quality = 0)
 	{
 		GameObjectVisitor.FindChild(go, "IconPrefab").GetComponent<UISprite>().spriteName = icon;
 		GameObjectVisitor.FindChild(go, "frag").SetActive(frag);

@@ -300,7 +300,7 @@ public class MissionPanel : BasePanel
 				GameObjectVisitor.FindChild(icon, "decorate").SetActive(itemConfig.IsFragment()); 
 				
 				iconIndex++;
-				if (iconIndex == 3)
+				if (iconIndex > 3)
 					break;
 			}
 		}

@@ -51,6 +51,7 @@ public class UnitLogic : MonoBehaviour
 	public float yMinPos = -50;
 	public static float xOriginPos = 0;
 	public static float yOriginPos = -31.2f;
+	public static float zOriginPos = 50;
 
 	public Vector2					speed = Vector2.zero;
 	public float					hpdefenseratio = 1;
@@ -1944,7 +1945,9 @@ public class UnitLogic : MonoBehaviour
 
 	public void AddPasstiveSkill(int passiveskill, int skilllevel, float cdratio)
 	{
-		
+		PassiveSkill skill = (PassiveSkill)SkillBase.CreateSkill((SkillFactory.SkillID)passiveskill, this, skilllevel, cdratio);
+		passiveskilllist.Add(skill);
+		skill.TriggerStartGame();
 	}
 	
 	public bool bInImmuneState()

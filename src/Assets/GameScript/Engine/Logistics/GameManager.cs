@@ -867,7 +867,7 @@ public class GameManager : MonoBehaviour
 	public bool IsArriveEnd(UnitLogic unit) {
 		return unit.gameObject.transform.position.x >= unit.maxdistance;
 	}
-    public GameObject AddObstacle(Obstacle.ObstalceType type, float xpos, float ypos, string name)
+    public GameObject AddObstacle(Obstacle.ObstalceType type, float xpos, float ypos, string name = "")
     {
         if (name.Length == 0)
         {

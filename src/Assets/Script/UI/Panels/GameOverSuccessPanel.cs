@@ -129,7 +129,7 @@ public class GameOverSuccessPanel : MonoBehaviour
 	void OnClickBackButton(GameObject button)
 	{
 		GameManager.instance.ClearScene();
-		if (UserData.instance.battletype == UserData.BattleType.NewbiePVE || UserData.instance.battletype == UserData.BattleType.KnockOut || UserData.instance.battletype == UserData.BattleType.TimeTrail || UserData.instance.battletype == UserData.BattleType.Zombie) {
+		if (UserData.instance.battletype == UserData.BattleType.PVE || UserData.instance.battletype == UserData.BattleType.KnockOut || UserData.instance.battletype == UserData.BattleType.TimeTrail || UserData.instance.battletype == UserData.BattleType.Zombie) {
 			UserData.instance.SetBattleFinishHyperLink(UserData.BattleFinishHyperLink.LevelSelect);
 		} else {
 			UserData.instance.SetBattleFinishHyperLink(UserData.BattleFinishHyperLink.PKPanel);

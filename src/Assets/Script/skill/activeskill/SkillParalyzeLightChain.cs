@@ -29,7 +29,7 @@ public class SkillParalyzeLightChain : TimeConsumeSkill
 		{
 			float udis = unitlogic.gameObject.transform.position.x;
 			if(Mathf.Abs(u.gameObject.transform.position.x - udis) > distance)
-				break;
+				continue;
 			if(bHit(u, true))
 			{
 				OnHit(u);

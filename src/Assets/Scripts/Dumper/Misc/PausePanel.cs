@@ -36,7 +36,7 @@ public class PausePanel : MonoBehaviour {
 		else if (button.name == "ExitButton")
 		{
 			UserData.BattleType battletype = UserData.instance.battletype;
-			if (battletype == UserData.BattleType.MainLevel || battletype == UserData.BattleType.TimeTrail || battletype == UserData.BattleType.KnockOut || battletype == UserData.BattleType.Zombie)
+			if (battletype == UserData.BattleType.PVE || battletype == UserData.BattleType.TimeTrail || battletype == UserData.BattleType.KnockOut || battletype == UserData.BattleType.Zombie)
 			{
 				UserData.instance.SetBattleFinishHyperLink(UserData.BattleFinishHyperLink.LevelSelect);
 			}

@@ -58,7 +58,7 @@ public class NPCManager
 			}
 		} else {
 			int id = 1;
-			int diff = UserData.instance.curpvestyle == PvPStyle.Offline ? 0 : 4000;
+			int diff = UserData.instance.curpvestyle == UserData.PVEStyle.Normal ? 0 : 4000;
 			foreach (int _id in config.npclist) {	//从表格中对应读取
 				JSCNPCConfig npcconfig = npcdict [_id + diff];
 				appendAssets (npcconfig);
@@ -94,7 +94,7 @@ public class NPCManager
 		} else if (UserData.instance.battletype == UserData.BattleType.RTPVP) {
 		} else {
 			int id = 1;
-			int diff = UserData.instance.curpvestyle == PvPStyle.Offline ? 0 : 4000;
+			int diff = UserData.instance.curpvestyle == UserData.PVEStyle.Normal ? 0 : 4000;
 			foreach (int _id in config.npclist) {	//从表格中对应读取
 				JSCNPCConfig npcconfig = npcdict [_id + diff];
 				AddNPC (id, npcconfig, config);
@@ -203,11 +203,11 @@ public class NPCManager
 		float damageratio = npcconfig.damageratio;
 		float deathtime = npcconfig.deathtime;
 		float movespeed = npcconfig.runspeed;
-		int[] speedleveldata = npcconfig.speedleveldata;
-		int stun = npcconfig.stun;
-		int disturb = npcconfig.disturb;
-		int transform = npcconfig.transform;
-		int distance = npcconfig.distance;
+		float speedleveldata = npcconfig.speedleveldata;
+		float stun = npcconfig.stun;
+		float disturb = npcconfig.disturb;
+		float transform = npcconfig.transform;
+		float distance = npcconfig.distance;
 
 
 		GameObject gopath = GameObject_Instantiate.Instantiate (AssetManager.instance.LoadAsset ("NPC"));

@@ -98,7 +98,9 @@ public abstract class UnitStateFactory
 		Fog,
 		CollisionShield,
 		Sleep,
-		SongOfTheSiren
+		SongOfTheSiren,
+		ChangeToToy,
+		None_Normal_Or_InvalidState
 	};
 	
 	private static Hashtable lookupType = new Hashtable();

@@ -514,7 +514,7 @@ public class PlayerLogic : PlayerLogicBase
 						state.lasttime = 0.5f;
 						AddState (state);
 				} else if (go.name == ObjectName.Benefit.ImmuneBall.ToString ()) {
-						UnitStateBase.StateInfo info = HasState (UnitStateFactory.UnitStateID.ImmuneBall);
+						UnitStateBase info = HasState (UnitStateFactory.UnitStateID.ImmuneBall);
 						if (info != null) {
 								return;
 						}

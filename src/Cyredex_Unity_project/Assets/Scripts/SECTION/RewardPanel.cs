@@ -73,7 +73,7 @@ public class RewardPanel : BasePanel {
 			
 			//update bar
 			GameObject levelselectpanel = MainUIManager.instance.GetPanel(MainUIManager.PanelName.LevelSelectPanel, true);
-			if(userdata.curpvestyle == PvEStyle.Normal)
+			if(userdata.curpvestyle == UserData.PVEStyle.Normal)
 			{
 				userdata.UpdateData(UserData.UpdateType.RewardProgress, ret.rewardprogress);
 				levelselectpanel.GetComponent<LevelSelectPanel>().UpdateTreasureBoxProgressBar(userdata.levelprogress, userdata.rewardprogress);
@@ -88,7 +88,7 @@ public class RewardPanel : BasePanel {
 	
 	void ShowResultPanel()
 	{
-		int levelidbegin = UserData.instance.curpvestyle == PvEStyle.Normal ? 1000 : 1500;
+		int levelidbegin = UserData.instance.curpvestyle == UserData.PVEStyle.Normal ? 1000 : 1500;
 		PELVELIALevelInfo levelinfo = ConfigManager.instance.GetLevelInfoByID(levelidbegin+(UserData.instance.currentworld-1)*3+index-1);
 		MainUIManager.instance.ShowItemRewardPanel(new string[]{levelinfo.itemid1.ToString(),levelinfo.num1.ToString(),
 																levelinfo.itemid2.ToString(),levelinfo.num2.ToString(),
@@ -97,7 +97,7 @@ public class RewardPanel : BasePanel {
 
 	void UpdateRewardData (int rewardindex)
 	{
-		int levelidbegin = UserData.instance.curpvestyle == PvEStyle.Normal ? 1000 : 1500;
+		int levelidbegin = UserData.instance.curpvestyle == UserData.PVEStyle.Normal ? 1000 : 1500;
 		PELVELIALevelInfo levelinfo = ConfigManager.instance.GetLevelInfoByID(levelidbegin+(UserData.instance.currentworld-1)*3+rewardindex-1);
 		List<int> rewardnum = new List<int>();
 		List<int> rewardid = new List<int>();

@@ -12,7 +12,8 @@ public class UnitStateChangeValue:UnitStateBase
 		HP,
 		FlyBuff,
 		SpeedBuff,
-		Accelerate
+		Accelerate,
+		ReduceHP
 	}
 	public ValueType valuetype;
 	public int skillid;

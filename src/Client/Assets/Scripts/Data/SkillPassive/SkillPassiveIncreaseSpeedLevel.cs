@@ -25,6 +25,7 @@ public class SkillPassiveIncreaseSpeedLevel : PassiveSkill
     protected override void UpdateConfig(PELVELIASkillConfig config)
     {
         value = (int)GetCalValue();
+        speed = config.value1;
     }
 
     public override void DoExecute(SkillBase skill)

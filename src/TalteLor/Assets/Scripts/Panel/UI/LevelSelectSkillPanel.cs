@@ -268,7 +268,7 @@ public class LevelSelectSkillPanel : SkillActiveHandler
 		}
 
 		// 战役、世界锦标赛、淘汰赛、僵尸关增加技能原件
-		if(UserData.instance.battletype ==UserData.BattleType.Campaign 
+		if(UserData.instance.battletype ==UserData.BattleType.PVE 
 		   || UserData.instance.battletype == UserData.BattleType.TimeTrail
 		   || UserData.instance.battletype == UserData.BattleType.KnockOut
 		   || UserData.instance.battletype == UserData.BattleType.Zombie)
@@ -447,7 +447,7 @@ public class LevelSelectSkillPanel : SkillActiveHandler
 
 		UserData userdata = UserData.instance;
 
-		userdata.passiveskill = passiveskills;
+		userdata.passiveskill = new List<int>(passiveskills);
 		userdata.initiativeskill.Clear();
 		userdata.skillticketlist.Clear();
 		userdata.autoslotlist.Clear();

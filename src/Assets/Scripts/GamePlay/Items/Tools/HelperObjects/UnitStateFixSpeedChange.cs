@@ -4,6 +4,8 @@ public class UnitStateFixSpeedChange : UnitStateBase
     {
         Up,
         Down,
+        SpeedUp = Up,
+        Jump,
     }
     public ChangeType changeType;
 
