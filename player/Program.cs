@@ -18,6 +18,8 @@ public static class Program
         string server = args.Length > 0 ? args[0] : "http://127.0.0.1:8080/";
         string user = args.Length > 1 ? args[1] : "player";
         string password = args.Length > 2 ? args[2] : "123456";
+        LobbySystem.LobbyServerPort = args.Length > 3 ? int.Parse(args[3]) : LobbySystem.LobbyServerPort;
+        LogFileUploader.url = server + "LoggerUploader.php";
         EngineHost.ContentRoot = FindContentRoot();
         EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "pelvelia-" + user);
         Directory.CreateDirectory(EngineHost.DataPath);

@@ -19,6 +19,20 @@ public static class Scenes
             root.AddComponent<MainUIManager>();
             root.AddComponent<UnicomBehavior>();
         });
+        EngineHost.RegisterScene("Lobby", () =>
+        {
+            GameObject root = UIRoot("UI Root");
+            Placeholder("UI/ServerList", root);
+            Placeholder("UI/HUPannel", root).SetActive(false);
+        });
+    }
+
+    static GameObject Placeholder(string path, GameObject parent)
+    {
+        GameObject go = (GameObject)Object.Instantiate(Resources.Load(path));
+        go.name = path.Substring(path.LastIndexOf('/') + 1);
+        go.transform.parent = parent.transform;
+        return go;
     }
 
     static GameObject UIRoot(string name)

@@ -46,6 +46,7 @@ namespace GameServer
 			{ "pvp/updatecointemple", "profile -coin,skillpoint" },
 			{ "pvp/updatemagicschool", "profile -coin,skillpoint" },
 			{ "pvp/updatertpvp", "profile" },
+			{ "LoggerUploader.php", "string new:logs" },
 			{ "pvp/getladderdata", "profile" },
 			{ "pvp/refreshwarriorroad", "profile" },
 			{ "pvp/buyladdercount", "profile" },

@@ -7,7 +7,7 @@ using Lobby;
 
 public class  LobbySystem : MonoBehaviour, NetworkConnection.NetworkStatusListener
 {
-    const int LobbyServerPort = 25000;
+    public static int LobbyServerPort = 25000;
 
     public  bool autoMatchMode = false;
 

@@ -22,6 +22,8 @@ public class MainPanel : BasePanel
 
         UIEventListener.Get(GameObjectVisitor.FindChild(this.gameObject, "LevelSelectButton")).onClick = OnClickStartGame;
         UIEventListener.Get(GameObjectVisitor.FindChild(this.gameObject, "PKButton")).onClick = OnClickStartPK;
+        UIEventListener.Get(GameObjectVisitor.FindChild(this.gameObject, "RealTimePVPButton")).onClick = OnClickRealTimePVP;
+        UIEventListener.Get(GameObjectVisitor.FindChild(this.gameObject, "LobbyButton")).onClick = OnClickLobby;
         UIEventListener.Get(GameObjectVisitor.FindChild(this.gameObject, "Main_Character_Icon")).onClick = OnClickSettingButton;
         UIEventListener.Get(GameObjectVisitor.FindChild(this.gameObject, "SignInIcon1")).onClick = OnClickSignInButton;
 

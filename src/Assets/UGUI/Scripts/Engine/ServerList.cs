@@ -28,7 +28,7 @@ public class ServerList : MonoBehaviour {
 		
 		GameObjectVisitor.FindChild(gameObject, "btnEnter").GetComponent<UIButton>().onClick.Add(new EventDelegate( 
 		                                                                                      new EventDelegate.Callback(()=>{
-			string ipString = GameObjectVisitor.FindChild(gameObject, "IP").GetComponent<UILabel>().text;
+			string ipString = GameObjectVisitor.FindChild(gameObject, "IP").GetComponent<UIInput>().value;
 			
 			System.Net.IPAddress ip;		
 			if( !System.Net.IPAddress.TryParse( ipString, out ip ) ) {

@@ -6,6 +6,8 @@ using System.IO.Compression;
 
 public class LogFileUploader : MonoBehaviour {
 
+	public static string url = "http://203.0.113.10:8888/LoggerUploader.php";
+
 	private string unique_id;
 	private string content;
 	private string name;
@@ -47,7 +49,7 @@ public class LogFileUploader : MonoBehaviour {
 		form.AddField("logdir", unique_id);
 		form.AddField("file", "file");
 		form.AddBinaryData("file", logData, name, "text/xml");
-		WWW w = new WWW("http://203.0.113.10:8888/LoggerUploader.php",form);
+		WWW w = new WWW(url,form);
 
 		yield return w;
 	}

@@ -98,7 +98,7 @@ public class PVPHallPanel : MonoBehaviour, INotificationHandler<RoomDidLogin>, I
 
     void OnClickLocalEnter(GameObject button)
     {
-        string value = GameObjectVisitor.FindChild(gameObject, "IP").GetComponent<UILabel>().text;
+        string value = GameObjectVisitor.FindChild(gameObject, "IP").GetComponent<UIInput>().value;
         IPAddress ip;
         if (!System.Net.IPAddress.TryParse(value, out ip))
         {
