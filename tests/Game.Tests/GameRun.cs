@@ -81,7 +81,7 @@ public sealed class GameRun : IDisposable
         GameServer.GameServerHost.Stop();
     }
 
-    static int FreePort()
+    public static int FreePort()
     {
         TcpListener l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();
