@@ -25,13 +25,31 @@ public static class Scenes
             Placeholder("UI/ServerList", root);
             Placeholder("UI/HUPannel", root).SetActive(false);
         });
+        EngineHost.RegisterScene("Loading", () =>
+        {
+            Placeholder("UI/LoadingScene", UIRoot("UI Root")).name = "LoadingRoot";
+        });
+        EngineHost.RegisterScene("RTRunning", () =>
+        {
+            GameObject camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            foreach (string holder in new[] { "Obstacles", "Others", "Terrains", "CameraFollower" })
+                new GameObject(holder);
+            Placeholder("Objects/PlayerLogic", null).name = "Player";
+            new GameObject("PreloaderManager").AddComponent<PreloaderManager>();
+            new GameObject("LevelManager").AddComponent<LevelManager>();
+            GameObject ui = Placeholder("UI/UIManager", null);
+            Placeholder("UI/TimeCountDown", ui.transform.Find("Camera").gameObject);
+            new GameObject("GameManager").AddComponent<GameManager>();
+        });
     }
 
     static GameObject Placeholder(string path, GameObject parent)
     {
         GameObject go = (GameObject)Object.Instantiate(Resources.Load(path));
         go.name = path.Substring(path.LastIndexOf('/') + 1);
-        go.transform.parent = parent.transform;
+        go.transform.parent = parent != null ? parent.transform : null;
         return go;
     }
 

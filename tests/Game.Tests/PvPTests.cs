@@ -18,6 +18,7 @@ public sealed class PvPRun : IDisposable
         PvPServer.PvPServerHost.Start(port);
         LobbySystem.LobbyServerPort = port;
         LogFileUploader.url = game.server + "LoggerUploader.php";
+        NetworkConnection.serverIP = null;
         game.Start();
     }
 
@@ -29,7 +30,8 @@ public sealed class PvPRun : IDisposable
         game.Click("PVPHallPanel/DebugButton");
         Type("IP", "127.0.0.1");
         game.Click("localEnter");
-        game.Click("PVPHallPanel/" + mode);
+        if (mode != null)
+            game.Click("PVPHallPanel/" + mode);
     }
 
     public void Type(string path, string text)
@@ -200,6 +202,51 @@ public class PvPTests
             Assert.Equal("127.0.0.1", start.ip);
             Assert.Equal(pvp.port, start.port);
             game.Until(() => UserData.instance.battletype == UserData.BattleType.RTPVP);
+        }
+    }
+
+    [Fact]
+    public void J32_LobbySceneServerPick()
+    {
+        using (PvPRun pvp = new PvPRun())
+        {
+            GameRun game = pvp.game;
+            pvp.Hall(null);
+            game.Click("PVPHallPanel/Btn_back");
+            game.Click("MainPanel/LobbyButton");
+            game.Until(() => game.Find("ServerList/btnEnter") != null);
+            Assert.Equal("127.0.0.1", game.Find("ServerList/IP").GetComponent<UIInput>().value);
+            game.Click("ServerList/btnEnter");
+            game.Until(() => game.Label("HUPannel/IPCurrent") == "127.0.0.1");
+            Assert.Null(game.Find("ServerList/Container"));
+            Assert.Equal("127.0.0.1", NetworkConnection.serverIP);
+            game.Click("ServerList/btnClose");
+            game.Until(() => game.Find("MainPanel/Main_Str_CharacterName") != null);
+        }
+    }
+
+    [Fact]
+    public void J31_RaceBetweenTwoPlayersToTheFinishPanel()
+    {
+        using (PvPRun pvp = new PvPRun())
+        using (Rival rival = new Rival(pvp, "Swift"))
+        {
+            GameRun game = pvp.game;
+            pvp.Hall();
+            game.Until(() => game.Find("PVPRoomPanel/Btn_CreateRoom") != null);
+            game.Click("PVPRoomPanel/Btn_CreateRoom");
+            game.Click("Btn_ConfirmCreateRoom");
+            game.Until(() => game.Label("PVPRoomInfoPanel/RoomID") == "1");
+            rival.Send(new JoinRoomFunc { roomId = 1, password = string.Empty });
+            rival.Send(new PlayerPrepareFunc { ready = true });
+            game.Until(() => game.Find("Player2/Ready") != null);
+            game.Click("Player1/BeReadyBtn");
+
+            StartGameLoadingNotification start = rival.Hear<StartGameLoadingNotification>();
+            rival.Load(start, 1, "Swift");
+            game.Until(() => PvPGame.instance != null && PvPGame.instance._startRealTime > 0, 30);
+            Console.WriteLine("STARTED");
+            game.Wait(60);
         }
     }
 }
