@@ -5,6 +5,7 @@ public static class Scenes
 {
     public static void Register(string server, string user, string password)
     {
+        Prefabs.Register();
         EngineHost.RegisterScene("Login", () =>
         {
             GameObject root = UIRoot("UI Root");

@@ -204,6 +204,10 @@ namespace GameServer
 				p.coreID = "core" + p.uid;
 				p.profile = (JObject)seed["profile"].DeepClone();
 				p.profile["coreID"] = p.coreID;
+				// an account made for a job: its name starts with a key of the seed's accounts, whose values its profile takes
+				foreach (JProperty a in seed["accounts"] is JObject acc ? acc.Properties() : new JProperty[0])
+					if (p.username.StartsWith(a.Name))
+						p.profile.Merge(a.Value);
 				players.Add(p);
 				return Login(p, out data);
 			case "user/loginViaPassword":

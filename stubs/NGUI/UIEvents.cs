@@ -1,4 +1,4 @@
-// Stand-in for NGUI 3.6: the input side (UICamera with the TV-remote key codes, UIEventListener, UIButton, UIToggle, UIInput, UIProgressBar, UISlider).
+// Stand-in for NGUI 3.6: the input side (UICamera with the TV-remote key codes, UIEventListener, UIButton, UIToggle, UIToggledObjects, UIInput, UIProgressBar, UISlider).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -165,6 +165,23 @@ public class UIToggle : MonoBehaviour
 			try { EventDelegate.Execute(onChange); }
 			finally { current = null; }
 		}
+	}
+}
+
+// Turns the objects a toggle shows on and off with it (the prefabs' tab contents).
+public class UIToggledObjects : MonoBehaviour
+{
+	public List<GameObject> activate = new List<GameObject>();
+	public List<GameObject> deactivate = new List<GameObject>();
+
+	void Awake () { EventDelegate.Add(GetComponent<UIToggle>().onChange, Toggle); }
+
+	public void Toggle ()
+	{
+		bool val = UIToggle.current.value;
+		if (!enabled) return;
+		foreach (GameObject go in activate) if (go != null) go.SetActive(val);
+		foreach (GameObject go in deactivate) if (go != null) go.SetActive(!val);
 	}
 }
 

@@ -115,7 +115,7 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			List<Component> l = new List<Component>(); Collect(type, includeInactive, l, true);
-			if (l.Count == 0 && m_Placeholder && Engine.CanAutoAdd(type)) return AddComponent(type);
+			if (l.Count == 0 && m_Placeholder && Engine.CanAutoAdd(type) && GetComponentsInChildren(type, true).Length == 0) return AddComponent(type);
 			return l.Count > 0 ? l[0] : null;
 		}
 		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T), false); }

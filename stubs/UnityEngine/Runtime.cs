@@ -437,6 +437,7 @@ namespace UnityEngine
 
 		// ---- placeholders ----
 		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
+		internal static readonly Dictionary<string, Action<GameObject>> s_PrefabBuilds = new Dictionary<string, Action<GameObject>>();
 		internal static GameObject PlaceholderPrefab(string path)
 		{
 			GameObject go;
@@ -445,6 +446,8 @@ namespace UnityEngine
 			go = new GameObject(name, true) { m_Placeholder = true };
 			Type t = FindType(name);
 			if (t != null && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract) AddComponent(go, t);
+			Action<GameObject> build;
+			if (s_PrefabBuilds.TryGetValue(path, out build)) build(go);
 			return s_Prefabs[path] = go;
 		}
 		internal static Transform PlaceholderChild(Transform parent, string name, int depth)

@@ -98,7 +98,6 @@ public class ShopPanel : BasePanel
             NetClient.instance.Post<string>(param, OnGetGoldenBoxItems);
         }
         UpdateBronzeBoxFreeCount();
-        InvokeRepeating("StartTreasureAnimation", 0.2f, 2.5f);
         DelayExecute.Perform(0.1f, PromptPayToOpenTreasure);
         SimulatedMouse.instance.setZuoBiao(GameObjectVisitor.FindChild(gameObject, "TabTreasure").transform.position);
     }

@@ -1,0 +1,35 @@
+// Stand-in for the prefab content the code reads and a placeholder cannot guess from names: inspector values,
+// scripts on children, fixed list slots, tabs showing their contents.
+using UnityEngine;
+
+public static class Prefabs
+{
+    public static void Register()
+    {
+        EngineHost.RegisterPrefab("UI/PurchaseCoinPanel", go => go.AddComponent<PurchaseComplexPanel>().paneltype = PurchaseComplexPanel.PurchaseType.Coin);
+        EngineHost.RegisterPrefab("UI/PurchaseSkillPointPanel", go => go.AddComponent<PurchaseComplexPanel>().paneltype = PurchaseComplexPanel.PurchaseType.SkillPoint);
+        EngineHost.RegisterPrefab("UI/ShopPanel", go =>
+        {
+            Tab(go, "TabTreasure", null);
+            Tab(go, "TabCharacter", null);
+            GameObject exchange = Tab(go, "TabExchange", "ShopExchange");
+            for (int i = 1; i <= 6; i++)
+                exchange.transform.Find("Grid/Item" + i);
+            exchange.AddComponent<ShopExchange>();
+            Tab(go, "TabSkillRecycle", "ShopSkillRecycle").AddComponent<ShopSkillRecycle>();
+        });
+    }
+
+    // a tab of the panel's toggle group, showing its content (hidden at first) while it is on
+    static GameObject Tab(GameObject panel, string tab, string content)
+    {
+        GameObject go = panel.transform.Find(tab).gameObject;
+        go.AddComponent<UIToggle>().group = 1;
+        if (content == null)
+            return null;
+        GameObject shown = panel.transform.Find(content).gameObject;
+        shown.SetActive(false);
+        go.AddComponent<UIToggledObjects>().activate.Add(shown);
+        return shown;
+    }
+}
