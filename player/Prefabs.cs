@@ -8,6 +8,14 @@ public static class Prefabs
     {
         EngineHost.RegisterPrefab("UI/PurchaseCoinPanel", go => go.AddComponent<PurchaseComplexPanel>().paneltype = PurchaseComplexPanel.PurchaseType.Coin);
         EngineHost.RegisterPrefab("UI/PurchaseSkillPointPanel", go => go.AddComponent<PurchaseComplexPanel>().paneltype = PurchaseComplexPanel.PurchaseType.SkillPoint);
+        EngineHost.RegisterPrefab("UI/LuckyPanel", go =>
+        {
+            go.transform.Find("GroupOne/GiftItem");
+            for (int i = 1; i <= 10; i++)
+                go.transform.Find("GroupTen/GiftItem" + i);
+            for (int i = 1; i <= 6; i++)
+                go.transform.Find("GroupGolden/GoldenItem" + i);
+        });
         EngineHost.RegisterPrefab("UI/ShopPanel", go =>
         {
             Tab(go, "TabTreasure", null);

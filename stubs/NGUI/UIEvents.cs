@@ -172,7 +172,6 @@ public class UIToggle : MonoBehaviour
 public class UIToggledObjects : MonoBehaviour
 {
 	public List<GameObject> activate = new List<GameObject>();
-	public List<GameObject> deactivate = new List<GameObject>();
 
 	void Awake () { EventDelegate.Add(GetComponent<UIToggle>().onChange, Toggle); }
 
@@ -181,7 +180,6 @@ public class UIToggledObjects : MonoBehaviour
 		bool val = UIToggle.current.value;
 		if (!enabled) return;
 		foreach (GameObject go in activate) if (go != null) go.SetActive(val);
-		foreach (GameObject go in deactivate) if (go != null) go.SetActive(!val);
 	}
 }
 
