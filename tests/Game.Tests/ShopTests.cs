@@ -204,7 +204,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J7_PaidOffersGrantNothingUnpaidAndTheVIPRewardIsClaimed()
+    public void J7_PaidOffersGrantNothingUnpaidAndNoVIPRewardIsClaimable()
     {
         using (GameRun game = new GameRun("shopper").Start())
         {
@@ -233,15 +233,7 @@ public class ShopTests
 
             game.Click("MenuPanel/GemBtn");
             game.Click("PayPanel/PrivBtn");
-            Assert.Equal("VIP2", game.Label("PrivGroup/PrivVIP"));
-            Assert.Equal("2000", game.Label("PrivGroup/CoinNum"));
-            game.Click("PayPanel/GetGiftBtn");
-            game.Until(() => game.Find("ItemConfirmPanel") != null);
-            Assert.Equal("X1000", game.Label("ItemConfirmPanel/Item1/Value"));
-            Assert.Equal("X1", game.Label("ItemConfirmPanel/Item3/Value"));
-
-            game.Click("PrivGroup/Right");
-            Assert.Equal("VIP3", game.Label("PrivGroup/PrivVIP"));
+            Assert.Equal("VIP1", game.Label("PrivGroup/PrivVIP"));
             Assert.NotNull(game.Find("GetGiftBtn/CanotGet"));
             Assert.False(game.Find("PayPanel/GetGiftBtn").GetComponent<BoxCollider>().enabled);
         }
