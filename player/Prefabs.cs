@@ -26,6 +26,33 @@ public static class Prefabs
             exchange.AddComponent<ShopExchange>();
             Tab(go, "TabSkillRecycle", "ShopSkillRecycle").AddComponent<ShopSkillRecycle>();
         });
+        EngineHost.RegisterPrefab("Character/mihua", go => go.AddComponent<CharacterAnimationObject>());
+        EngineHost.RegisterPrefab("NPC", go => go.AddComponent<TrailRenderer>(), true);
+        EngineHost.RegisterPrefab("Levels/Terrains/Start1", Ground);
+        EngineHost.RegisterPrefab("Levels/Terrains/Terrain1", Ground);
+        EngineHost.RegisterPrefab("UI/HUDRight", Hud);
+        EngineHost.RegisterPrefab("UI/HUDLeft", Hud);
+    }
+
+    // a stretch of level ground: its top at the racers' start height, from before the start past the next stretch
+    static void Ground(GameObject go)
+    {
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.center = new Vector3(100, UnitLogic.yOriginPos - 10, 0);
+        box.size = new Vector3(600, 20, 400);
+    }
+
+    // the race HUD: five skill buttons, a head icon for each of up to four racers
+    static void Hud(GameObject go)
+    {
+        UIHandler hud = go.GetComponent<UIHandler>();
+        hud.speedup.name = "SpeedUp";
+        hud.auto.name = "AutoButton";
+        for (int i = 1; i <= 5; i++)
+            hud.switchskill.transform.Find("Skill" + i);
+        hud.headiconlist = new HeadIconHandler[4];
+        for (int i = 0; i < 4; i++)
+            hud.headiconlist[i] = go.transform.Find("HeadIcons/HeadIcon" + (i + 1)).gameObject.AddComponent<HeadIconHandler>();
     }
 
     // a tab of the panel's toggle group, showing its content (hidden at first) while it is on

@@ -35,14 +35,19 @@ public static class Scenes
             GameObject camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
-            foreach (string holder in new[] { "Obstacles", "Others", "Terrains", "CameraFollower" })
+            foreach (string holder in new[] { "Obstacles", "Others", "CameraFollower" })
                 new GameObject(holder);
-            Placeholder("Objects/PlayerLogic", null).name = "Player";
+            new GameObject("Terrains").layer = LayerMask.NameToLayer("Terrain");
+            GameObject player = new GameObject("Player");
+            player.AddComponent<TrailRenderer>();
+            player.AddComponent<PlayerLogic>();
             new GameObject("PreloaderManager").AddComponent<PreloaderManager>();
             new GameObject("LevelManager").AddComponent<LevelManager>();
             GameObject ui = Placeholder("UI/UIManager", null);
             Placeholder("UI/TimeCountDown", ui.transform.Find("Camera").gameObject);
-            new GameObject("GameManager").AddComponent<GameManager>();
+            GameObject manager = new GameObject("GameManager");
+            manager.AddComponent<AudioSource>();
+            manager.AddComponent<GameManager>();
         });
     }
 

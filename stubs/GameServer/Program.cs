@@ -46,7 +46,7 @@ namespace GameServer
 			{ "pvp/updatecointemple", "profile -coin,skillpoint" },
 			{ "pvp/updatemagicschool", "profile -coin,skillpoint" },
 			{ "pvp/updatertpvp", "profile" },
-			{ "LoggerUploader.php", "string new:logs" },
+			{ "LoggerUploader.php", "list new:logs{logdir}" },
 			{ "pvp/getladderdata", "profile" },
 			{ "pvp/refreshwarriorroad", "profile" },
 			{ "pvp/buyladdercount", "profile" },

@@ -29,6 +29,7 @@ namespace PvPServer
 			lock (gate)
 			{
 				port = listenPort;
+				seq = 0;
 				members = new Dictionary<RakNetGUID, Member>();
 				rooms = new List<Room>();
 				matches = new List<Match>();

@@ -15,8 +15,9 @@ namespace UnityEngine
 			KeyValuePair<string, System.Action> entry = new KeyValuePair<string, System.Action>(name, build);
 			if (i >= 0) Application.s_Scenes[i] = entry; else Application.s_Scenes.Add(entry);
 		}
-		// prefab content the placeholder cannot guess (inspector values, fixed slots, scripts on children), built on it once
-		public static void RegisterPrefab(string path, System.Action<GameObject> build) { Engine.s_PrefabBuilds[path] = build; }
+		// prefab content the placeholder cannot guess (inspector values, fixed slots, scripts on children), built on it once;
+		// whole: that content is all the prefab holds (it makes no further children or components when asked)
+		public static void RegisterPrefab(string path, System.Action<GameObject> build, bool whole = false) { Engine.s_PrefabBuilds[path] = build; if (whole) Engine.s_WholePrefabs.Add(path); }
 		public static void Step() { Engine.Step(); }
 		public static void Run(float seconds)
 		{

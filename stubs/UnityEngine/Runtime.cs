@@ -438,6 +438,7 @@ namespace UnityEngine
 		// ---- placeholders ----
 		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
 		internal static readonly Dictionary<string, Action<GameObject>> s_PrefabBuilds = new Dictionary<string, Action<GameObject>>();
+		internal static readonly HashSet<string> s_WholePrefabs = new HashSet<string>();
 		internal static GameObject PlaceholderPrefab(string path)
 		{
 			GameObject go;
@@ -448,6 +449,7 @@ namespace UnityEngine
 			if (t != null && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract) AddComponent(go, t);
 			Action<GameObject> build;
 			if (s_PrefabBuilds.TryGetValue(path, out build)) build(go);
+			if (s_WholePrefabs.Contains(path)) foreach (Transform c in go.GetComponentsInChildren<Transform>(true)) c.m_GameObject.m_Placeholder = false;
 			return s_Prefabs[path] = go;
 		}
 		internal static Transform PlaceholderChild(Transform parent, string name, int depth)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Lobby;
 using PvP;
 using RakNet;
@@ -10,11 +11,12 @@ using Xunit;
 // The PvP jobs: the game (one player) with the stand-in PvP server in-process and a second player beside it.
 public sealed class PvPRun : IDisposable
 {
-    public readonly GameRun game = new GameRun();
+    public readonly GameRun game;
     public readonly int port = GameRun.FreePort();
 
-    public PvPRun()
+    public PvPRun(string account = "tester")
     {
+        game = new GameRun(account);
         PvPServer.PvPServerHost.Start(port);
         LobbySystem.LobbyServerPort = port;
         LogFileUploader.url = game.server + "LoggerUploader.php";
@@ -32,6 +34,23 @@ public sealed class PvPRun : IDisposable
         game.Click("localEnter");
         if (mode != null)
             game.Click("PVPHallPanel/" + mode);
+    }
+
+    // a room of the game's player that the rival joins ready, started by the player; the rival loads the race too
+    public StartGameLoadingNotification Race(Rival rival)
+    {
+        Hall();
+        game.Until(() => game.Find("PVPRoomPanel/Btn_CreateRoom") != null);
+        game.Click("PVPRoomPanel/Btn_CreateRoom");
+        game.Click("Btn_ConfirmCreateRoom");
+        game.Until(() => game.Label("PVPRoomInfoPanel/RoomID") == "1");
+        rival.Send(new JoinRoomFunc { roomId = 1, password = string.Empty });
+        rival.Send(new PlayerPrepareFunc { ready = true });
+        game.Until(() => game.Find("Player2/Ready") != null);
+        game.Click("Player1/BeReadyBtn");
+        StartGameLoadingNotification start = rival.Hear<StartGameLoadingNotification>();
+        rival.Load(start, 1, "Swift");
+        return start;
     }
 
     public void Type(string path, string text)
@@ -54,7 +73,7 @@ public sealed class Rival : IDisposable
     readonly GameRun game;
     readonly RakPeerInterface lobby = RakPeerInterface.GetInstance();
     RakPeerInterface match;
-    readonly List<object> heard = new List<object>();
+    public readonly List<object> heard = new List<object>();
 
     public Rival(PvPRun pvp, string nick)
     {
@@ -124,9 +143,29 @@ public sealed class Rival : IDisposable
         match = RakPeerInterface.GetInstance();
         Connect(match, start.ip, start.port);
         GameLoadedMessage loaded = new GameLoadedMessage();
-        loaded.GameLoadedMessage_Set(new PvP.PlayerProfile { name = nick, cardid = 1, advancedlevel = 1, level = 1, equip = "[]", initiativeskills = "[]", initiativeskilllevels = "[]", passiveskills = "[]", passiveskilllevels = "[]" }, start.gameId, index);
+        loaded.GameLoadedMessage_Set(new PvP.PlayerProfile { name = nick, cardid = 1, advancedlevel = 1, level = 1, speedbuffmax = 100, equip = "[]", initiativeskills = "[]", initiativeskilllevels = "[]", passiveskills = "[]", passiveskilllevels = "[]" }, start.gameId, index);
         loaded.id = index;
         Send(loaded);
+    }
+
+    public void Position(float x, float hp)
+    {
+        UpdatePositionMessage m = new UpdatePositionMessage();
+        m.UpdatePositionMessage_Set(0, new PlayerPosition { id = 1, x = x, y = UnitLogic.yOriginPos, xspeed = 20, hp = hp });
+        m.id = 1;
+        Send(m);
+    }
+
+    // the rival's own match log, as the game uploads its: the stand-in answers with the logs of that match
+    public JArray UploadLog(string server, string match)
+    {
+        WWWForm form = new WWWForm();
+        form.AddField("action", "PvPLogUpload");
+        form.AddField("logdir", match);
+        form.AddBinaryData("file", new byte[0], "1", "text/xml");
+        WWW w = new WWW(server + "LoggerUploader.php", form);
+        game.Until(() => w.isDone);
+        return (JArray)JObject.Parse(w.text)["data"];
     }
 
     public void Dispose()
@@ -139,6 +178,7 @@ public sealed class Rival : IDisposable
 
 public class PvPTests
 {
+
     [Fact]
     public void J30_HallRoomsAndAutoMatchWithASecondPlayer()
     {
@@ -228,25 +268,53 @@ public class PvPTests
     [Fact]
     public void J31_RaceBetweenTwoPlayersToTheFinishPanel()
     {
+        using (PvPRun pvp = new PvPRun("racer"))
+        using (Rival rival = new Rival(pvp, "Swift"))
+        {
+            GameRun game = pvp.game;
+            StartGameLoadingNotification start = pvp.Race(rival);
+            Assert.Equal("Runner", rival.Hear<UpdateProfileMessage>(m => m.id == 0).profile.name);
+            string match = rival.Hear<StartGameMessage>().unique_id;
+            game.Until(() => GameManager.instance != null && GameManager.instance.IsPlaying(), 30);
+            NetworkNPCLogicUs swift = (NetworkNPCLogicUs)PvPGame.instance.GetPlayer(1);
+            Assert.Equal("Swift", swift.name);
+
+            rival.Position(0, 77);
+            game.Until(() => swift.HP() == 77);
+            rival.Hear<UpdatePositionMessage>(m => m.player.id == 0 && m.player.x > -100);
+            rival.Send(new SkillCastInMessage { id = 1, index = PvPConstValue.RushType, quick = 1, logid = "rush" });
+            game.Until(() => swift.HasState(UnitStateFactory.UnitStateID.Immune) != null);
+            Assert.Equal(PvPConstValue.RushType, rival.Hear<SkillUseOutputMessage>(m => m.caster == 0).index);
+
+            game.Until(() => PlayerLogic.instance.completeMatch, 60);
+            Assert.Equal(0, rival.Hear<TouchEndMessage>(m => m.player == 0).rank);
+            rival.Send(new FinishGameMessage { id = 1 });
+            Assert.Equal(new[] { 0, 1 }, rival.Hear<FinishGameMessage>().result);
+            game.Until(() => game.Find("PVPFinishPanel(Clone)/OKButton") != null);
+            Assert.Equal("ranking_0", game.Find("PVPFinishPanel(Clone)/Ranking").GetComponent<UISprite>().spriteName);
+            Assert.Equal("120", game.Label("PVPFinishPanel(Clone)/PVPScore"));
+            Assert.Equal(100, UserData.instance.reputation);
+            int mine = 0;
+            game.Until(() => rival.UploadLog(game.server, match).Count > ++mine);
+
+            game.Click("PVPFinishPanel(Clone)/OKButton");
+            game.Until(() => game.Label("PVPRoomInfoPanel/Player2/Name") == "Swift");
+        }
+    }
+
+    [Fact]
+    public void J31_ConnectionLostDuringTheRace()
+    {
         using (PvPRun pvp = new PvPRun())
         using (Rival rival = new Rival(pvp, "Swift"))
         {
             GameRun game = pvp.game;
-            pvp.Hall();
-            game.Until(() => game.Find("PVPRoomPanel/Btn_CreateRoom") != null);
-            game.Click("PVPRoomPanel/Btn_CreateRoom");
-            game.Click("Btn_ConfirmCreateRoom");
-            game.Until(() => game.Label("PVPRoomInfoPanel/RoomID") == "1");
-            rival.Send(new JoinRoomFunc { roomId = 1, password = string.Empty });
-            rival.Send(new PlayerPrepareFunc { ready = true });
-            game.Until(() => game.Find("Player2/Ready") != null);
-            game.Click("Player1/BeReadyBtn");
-
-            StartGameLoadingNotification start = rival.Hear<StartGameLoadingNotification>();
-            rival.Load(start, 1, "Swift");
-            game.Until(() => PvPGame.instance != null && PvPGame.instance._startRealTime > 0, 30);
-            Console.WriteLine("STARTED");
-            game.Wait(60);
+            pvp.Race(rival);
+            game.Until(() => GameManager.instance != null && GameManager.instance.IsPlaying(), 30);
+            PvPServer.PvPServerHost.Stop();
+            game.Until(() => game.Find("ConnectionLostPanel(Clone)/ExitButton") != null);
+            game.Click("ConnectionLostPanel(Clone)/ExitButton");
+            game.Until(() => game.Find("MainPanel/Main_Str_CharacterName") != null);
         }
     }
 }

@@ -21,7 +21,6 @@ public class PVPFinishPanel : MonoBehaviour
 	public void UpdateLabels(JSCRTPVPResult result, List<UnitLogic> playerlist)
 	{
 		UserData ud = UserData.instance;
-		ud.reputation = result.reputation;
 		int newpvpscore = result.pvpscore;
 		int scorechange = newpvpscore - ud.pvpscore;
 		
