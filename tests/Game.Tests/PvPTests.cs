@@ -246,6 +246,36 @@ public class PvPTests
     }
 
     [Fact]
+    public void J30_RefusalsAndKickAnswerWithTheGamesMessages()
+    {
+        using (PvPRun pvp = new PvPRun())
+        using (Rival rival = new Rival(pvp, "Swift"))
+        {
+            GameRun game = pvp.game;
+            rival.Send(new CreateRoomFunc { roomName = "Swift's room", mapName = "2-3", password = "123", level = RoomGameLevel.RGL_EASY });
+            rival.Hear<CreateRoomFunc>();
+            pvp.Hall();
+            game.Until(() => game.Label("PVPRoomPanel/Name") == "Swift's room");
+
+            game.Click("PVPRoomPanel/Btn_QuickJoin");
+            game.Until(() => game.Label("NoticePanel/Label") == "No open room to join.");
+            game.Click("PvpRoomItem(Clone)");
+            pvp.Type("InputMessageBox/InputBox", "999");
+            game.Click("InputMessageBox/OKButton");
+            game.Until(() => game.Label("NoticePanel/Label") == "Wrong password.");
+            Assert.NotNull(game.Find("PVPRoomPanel"));
+
+            game.Click("PvpRoomItem(Clone)");
+            pvp.Type("InputMessageBox/InputBox", "123");
+            game.Click("InputMessageBox/OKButton");
+            game.Until(() => game.Label("Player2/Name") == "Runner");
+            rival.Send(new KickPlayerFunc { index = 1 });
+            game.Until(() => game.Label("NoticePanel/Label") == "You are no longer in the room.");
+            Assert.NotNull(game.Find("PVPRoomPanel"));
+        }
+    }
+
+    [Fact]
     public void J32_LobbySceneServerPick()
     {
         using (PvPRun pvp = new PvPRun())
