@@ -38,7 +38,7 @@ namespace GameServer
 			{ "pve/getResult", "profile -level,coin,skillpoint" },
 			{ "pve/sweepOnce", "profile -level" },
 			{ "pve/sweepTenTimes", "profile -level" },
-			{ "pve/getworldreward", "profile" },
+			{ "pve/getworldreward", "profile rewardprogress=[0]" },
 			{ "pve/skipbattle", "profile.energy" },
 			{ "pve/purchaselevelcount", "profile -level" },
 			{ "pvp/updateladder", "profile -coin,skillpoint" },
@@ -63,11 +63,11 @@ namespace GameServer
 			{ "purchase/getgoldenboxitems", "string" },
 			{ "litepurchase/purchaselevelcount", "profile -level" },
 			{ "litepurchase/purchaseresource", "profile -coin,skillpoint,gem,energy,warriorcoin" },
-			{ "quest/getquestdata", "string" },
-			{ "quest/geteventdata", "string" },
-			{ "quest/finishquest", "profile" },
+			{ "quest/getquestdata", "profile.questlist" },
+			{ "quest/geteventdata", "profile.eventlist" },
+			{ "quest/finishquest", "profile questlist={\"2\":0}" },
 			{ "quest/finishevent", "profile" },
-			{ "quest/finishmainlinequest", "profile" },
+			{ "quest/finishmainlinequest", "profile mainlinequest=2@0 noticetype=0" },
 			{ "skill/composite", "profile" },
 			{ "skill/decomposite", "profile" },
 			{ "skill/upgradeinitiative", "profile" },
@@ -204,6 +204,8 @@ namespace GameServer
 				p.coreID = "core" + p.uid;
 				p.profile = (JObject)seed["profile"].DeepClone();
 				p.profile["coreID"] = p.coreID;
+				foreach (JProperty a in ((JObject)seed["accounts"]).Properties().Where(x => p.username.StartsWith(x.Name)))
+					p.profile.Merge(a.Value);
 				players.Add(p);
 				return Login(p, out data);
 			case "user/loginViaPassword":

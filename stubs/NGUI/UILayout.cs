@@ -11,7 +11,7 @@ public class UIGrid : MonoBehaviour
 	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool hideInactive = true;
+	public bool hideInactive = false;
 	public System.Comparison<Transform> onCustomSort;
 
 	bool mReposition = false;

@@ -15,12 +15,12 @@ public sealed class GameRun : IDisposable
     public readonly string server;
     public readonly string account;
 
-    public GameRun()
+    public GameRun(string prefix = "tester")
     {
         int port = FreePort();
         GameServer.GameServerHost.Start(port, Path.Combine(AppContext.BaseDirectory, "seed.json"));
         server = "http://127.0.0.1:" + port + "/";
-        account = "tester" + Interlocked.Increment(ref nextAccount) + "_" + port;
+        account = prefix + Interlocked.Increment(ref nextAccount) + "_" + port;
         EngineHost.Reset();
         EngineHost.ContentRoot = Path.Combine(RepoRoot(), "src");
         EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "pelvelia-tests", account);

@@ -120,12 +120,16 @@ public class MainUIManager : MonoBehaviour
     void OnEnable()
     {
         NotificationCenter.AddObserver(this, "CharacterUpgrade");
+        NotificationCenter.AddObserver(this, "MainLineFinish");
     }
 
     void OnDisable()
     {
         if (NotificationCenter.IsDestroy() == false)
+        {
             NotificationCenter.RemoveObserver(this, "CharacterUpgrade");
+            NotificationCenter.RemoveObserver(this, "MainLineFinish");
+        }
     }
 
     void CharacterUpgrade(Notification notification)
@@ -136,6 +140,8 @@ public class MainUIManager : MonoBehaviour
 
     void MainLineFinish(Notification notification)
     {
+        GameObject go = ShowPanel(PanelName.MissionConfirmPanel, true);
+        go.GetComponent<MissionConfirmPanel>().SetMainLineQuestData(UserData.instance.mainlinequest);
     }
     public bool IsPanelActive(PanelName name)
     {
@@ -423,6 +429,7 @@ public class MainUIManager : MonoBehaviour
     
     public void ShowStory(string key)
     {
+        ShowPanel(PanelName.ConversationPanel).GetComponent<ConversationPanel>().ShowStory(key);
     }
     
 }
