@@ -167,7 +167,7 @@ public static class Program
                 if (label == null || string.IsNullOrEmpty(label.text))
                     return;
                 Transform panel = t;
-                while (panel.parent != null && !panel.name.EndsWith("Panel"))
+                while (panel.parent != null && !panel.name.Replace("(Clone)", "").EndsWith("Panel"))
                     panel = panel.parent;
                 Console.WriteLine(panel.name + "/" + t.name + ": " + label.text);
             });

@@ -19,8 +19,100 @@ public static class Scenes
             root.AddComponent<MainUIManager>();
             root.AddComponent<UnicomBehavior>();
         });
+        EngineHost.RegisterScene("Loading", () => Placeholder("LoadingRoot", "LoadingScene"));
+        EngineHost.RegisterScene("Running", () => Race(false));
+        EngineHost.RegisterScene("RTRunning", () => Race(false));
+        EngineHost.RegisterScene("FTUE", () => Race(true));
+        RacePrefabs();
     }
 
+    // a race scene: its root objects and the holders the code finds by name, in the order their Start runs
+    static void Race(bool ftue)
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0, -5.6f, -35);
+        Camera cam = camera.AddComponent<Camera>();
+        cam.orthographic = true;
+        cam.orthographicSize = 50;
+        camera.AddComponent<CameraShake>();
+        foreach (string holder in new[] { "Obstacles", "Others", "Terrains", "CameraFollower" })
+            new GameObject(holder);
+        Placeholder("TimeCountDown", "EffectAnimationObject");
+        Runner(new GameObject("Player")).AddComponent<PlayerLogic>();
+        new GameObject("LevelManager").AddComponent<LevelManager>();
+        GameObject ui = Placeholder("UIManager", "UIManager");
+        GameObject uicamera = new GameObject("Camera");
+        uicamera.transform.parent = ui.transform;
+        uicamera.AddComponent<Camera>();
+        uicamera.AddComponent<UICamera>();
+        if (ftue)
+        {
+            Placeholder("FTUELogic", "FTUELogic");
+            Placeholder("FTUEUI", "FTUEUI");
+        }
+        new GameObject("PreloaderManager").AddComponent<PreloaderManager>();
+        new GameObject("GameManager").AddComponent<GameManager>().gameObject.AddComponent<AudioSource>();
+    }
+
+    // a scene object made of prefab content: a placeholder carrying the script
+    static GameObject Placeholder(string name, string script)
+    {
+        GameObject go = (GameObject)Object.Instantiate(Resources.Load(script));
+        go.name = name;
+        return go;
+    }
+
+    // prefab content the race needs that a blank placeholder lacks
+    static void RacePrefabs()
+    {
+        EngineHost.RegisterPrefab("NPC", Runner(new GameObject("NPC")));
+        foreach (string name in System.Enum.GetNames(typeof(ObjectName.Character)))
+            ((GameObject)Resources.Load("Character/" + name)).transform.Find(name).gameObject.AddComponent<CharacterAnimationObject>();
+        Hud("UI/HUDRight");
+        Hud("UI/HUDLeft");
+        Chunk("Levels/Terrains/Ground", "floor", "Untagged", LayerMask.NameToLayer("Terrain"), new Vector3(0, UnitLogic.yOriginPos - 5, -100), new Vector3(400, 10, 400));
+        for (int i = 0; i < 5; i++)
+            Chunk("Levels/Benefits/Coins", "Coin", "Benefit", 0, new Vector3(100 + 20 * i, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
+        Chunk("Levels/Benefits/Coins", "SpeedRuby", "Benefit", 0, new Vector3(60, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
+    }
+
+    // a runner's body: the trail it shows and what its triggers need
+    static GameObject Runner(GameObject go)
+    {
+        go.AddComponent<TrailRenderer>();
+        go.AddComponent<Rigidbody>();
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.center = new Vector3(0, 6, 0);
+        box.size = new Vector3(6, 12, 400);
+        return go;
+    }
+
+    // the HUD: UIHandler, its buttons as the code names them, five skill buttons, four head icons
+    static void Hud(string prefab)
+    {
+        GameObject hud = (GameObject)Resources.Load(prefab);
+        UIHandler handler = hud.AddComponent<UIHandler>();
+        handler.speedup = hud.transform.Find("SpeedUp").gameObject;
+        handler.auto = hud.transform.Find("AutoButton").gameObject;
+        handler.switchskill = hud.transform.Find("Skills").gameObject;
+        for (int i = 1; i <= 5; i++)
+            handler.switchskill.transform.Find("Skill" + i).gameObject.AddComponent<SkillCoolDown>();
+        handler.headiconlist = new HeadIconHandler[4];
+        for (int i = 0; i < 4; i++)
+            handler.headiconlist[i] = hud.transform.Find("HeadIcon" + (i + 1)).gameObject.AddComponent<HeadIconHandler>();
+    }
+
+    // a part of the level's chunks (Data/Level terrainlist "Ground", benefitlist "Coins"): the floor, the coins, a ruby
+    static void Chunk(string prefab, string name, string tag, int layer, Vector3 position, Vector3 size)
+    {
+        GameObject part = new GameObject(name);
+        part.tag = tag;
+        part.layer = layer;
+        part.transform.parent = ((GameObject)Resources.Load(prefab)).transform;
+        part.transform.localPosition = position;
+        part.AddComponent<BoxCollider>().size = size;
+    }
     static GameObject UIRoot(string name)
     {
         GameObject root = new GameObject(name);

@@ -15,6 +15,8 @@ namespace UnityEngine
 			KeyValuePair<string, System.Action> entry = new KeyValuePair<string, System.Action>(name, build);
 			if (i >= 0) Application.s_Scenes[i] = entry; else Application.s_Scenes.Add(entry);
 		}
+		// prefab content the host supplies for a path in place of the blank placeholder (until Reset)
+		public static void RegisterPrefab(string path, GameObject content) { Engine.SetAsset(content, true); Engine.s_Prefabs[path] = content; }
 		public static void Step() { Engine.Step(); }
 		public static void Run(float seconds)
 		{

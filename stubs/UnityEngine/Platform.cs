@@ -72,7 +72,7 @@ namespace UnityEngine
 			{
 				Load l = s_Loads[0];
 				s_Loads.RemoveAt(0);
-				int index = s_Scenes.FindIndex(p => p.Key == l.name);
+				int index = s_Scenes.FindIndex(p => string.Equals(p.Key, l.name, StringComparison.OrdinalIgnoreCase));
 				if (index < 0) { Debug.LogError("Level '" + l.name + "' (-1) couldn't be loaded because it has not been added to the build settings."); l.op.m_Done = true; continue; }
 				if (!l.additive)
 				{

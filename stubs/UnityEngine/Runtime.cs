@@ -99,6 +99,7 @@ namespace UnityEngine
 				}
 			}
 			Type found;
+			if (name != null && !s_Types.TryGetValue(name, out found)) foreach (KeyValuePair<string, Type> kv in s_Types) if (string.Equals(kv.Key, name, StringComparison.OrdinalIgnoreCase)) return kv.Value;
 			return name != null && s_Types.TryGetValue(name, out found) ? found : null;
 		}
 
@@ -436,7 +437,7 @@ namespace UnityEngine
 		}
 
 		// ---- placeholders ----
-		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
+		internal static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
 		internal static GameObject PlaceholderPrefab(string path)
 		{
 			GameObject go;

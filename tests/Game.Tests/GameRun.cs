@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -26,6 +27,9 @@ public sealed class GameRun : IDisposable
         EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "pelvelia-tests", account);
         Directory.CreateDirectory(EngineHost.DataPath);
         Scenes.Register(server, account, "secret");
+        // a fresh player process: no profile nor racers left from the last run
+        foreach (Type t in new[] { typeof(UserData), typeof(NPCManager) })
+            t.GetField("_inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     // the start: log in (a new account registers), the first server, the main menu

@@ -1,0 +1,159 @@
+using UnityEngine;
+using Xunit;
+
+public class RaceTests
+{
+    // the world map, level 1-2 (1-1 is the tutorial's), its info panel's Enter button: the loadout
+    static void OpenLoadout(GameRun game)
+    {
+        game.Click("MainPanel/LevelSelectButton");
+        game.Click("LevelItem2");
+        game.Click("LevelSelectInfoPanel/EnterButton");
+    }
+
+    // the Loading scene's Continue button once the race scene is in, then the start tip: the race is on
+    static void StartRace(GameRun game)
+    {
+        game.Until(() => game.Find("LoadingRoot/continuebtn") != null);
+        game.Wait(0.5f);
+        game.Click("LoadingRoot/continuebtn");
+        NGUIHost.Press(game.Find("StartTippanel(Clone)"), true);
+        game.Wait(0.1f);
+    }
+
+    // a tap on the HUD's jump button
+    static void Jump(GameRun game)
+    {
+        NGUIHost.Press(game.Find("jumpsprite"), true);
+        NGUIHost.Press(game.Find("jumpsprite"), false);
+        game.Wait(0.1f);
+    }
+
+    [Fact]
+    public void J22_TheLoadoutStartsTheRaceThroughTheLoadingScene()
+    {
+        using (GameRun game = new GameRun().Start())
+        {
+            OpenLoadout(game);
+            Assert.Equal("( 0/0 )", game.Label("LevelSelectSkillPanel/CountLabel"));
+            game.Click("LevelSelectSkillPanel/StartButton");
+            game.Until(() => game.Find("LoadingRoot") != null);
+            Assert.Null(game.Find("MainPanel"));
+            Assert.Empty(UserData.instance.initiativeskill);
+            game.Until(() => game.Find("LoadingRoot/continuebtn") != null);
+            Assert.Equal("已加载完成，快快开始游戏吧！", game.Label("LoadingRoot/loadinglabel"));
+            game.Wait(0.1f);
+            Assert.Equal("Green Meadow", GameManager.instance.GetLevelConfig().name);
+            Assert.Equal(4, GameManager.instance.GetAllPlayers().Count);
+            Assert.False(GameManager.instance.IsPlaying());
+        }
+    }
+
+    [Fact]
+    public void J23_ARaceIsRunToItsResultAndBackToTheMap()
+    {
+        using (GameRun game = new GameRun().Start())
+        {
+            OpenLoadout(game);
+            game.Click("LevelSelectSkillPanel/StartButton");
+            StartRace(game);
+            PlayerLogic player = PlayerLogic.instance;
+            Assert.True(GameManager.instance.IsPlaying());
+
+            Jump(game);
+            Jump(game);
+            Assert.True(player.transform.position.y > UnitLogic.yOriginPos + 10);
+            NGUIHost.Press(game.Find("jumpsprite"), true);
+            game.Wait(0.1f);
+            Assert.True(player.IsInFly());
+            NGUIHost.Press(game.Find("jumpsprite"), false);
+            game.Until(() => player.transform.position.x > 190);
+            Assert.Equal(5, GameManager.instance.Coins());
+            Assert.Equal(player.speedbuffmax, player.speedbuff);
+            NGUIHost.Key(KeyCode.Space);
+            game.Wait(0.1f);
+            Assert.True(player.bInRush);
+
+            game.Until(() => game.Find("GameOverSuccessPanel(Clone)") != null, 60);
+            game.Wait(0.1f);
+            Assert.Equal(2, GameManager.instance.rewardstar);
+            Assert.Equal(UserData.instance.nickname, game.Label("GameOverSuccessPanel(Clone)/NameNo2"));
+            Assert.Equal("+300", game.Label("GameOverSuccessPanel(Clone)/coinvalue"));
+            Assert.NotNull(game.Find("star_2"));
+            Assert.Null(game.Find("star_3"));
+
+            game.Click("GameOverSuccessPanel(Clone)/BackButton");
+            game.Until(() => game.Find("LevelSelectPanel") != null);
+            Assert.Null(game.Find("UIManager"));
+        }
+    }
+
+    [Fact]
+    public void J23_FinishingLastShowsTheFailPanel()
+    {
+        using (GameRun game = new GameRun().Start())
+        {
+            OpenLoadout(game);
+            game.Click("LevelSelectSkillPanel/StartButton");
+            StartRace(game);
+            PlayerLogic.instance.originspeedvalue = 10;
+            PlayerLogic.instance.CalOriginSpeedX();
+            PlayerLogic.instance.CalSpeedX();
+            game.Until(() => game.Find("GameOverFailPanel(Clone)") != null, 60);
+            Assert.Equal(0, GameManager.instance.rewardstar);
+            Assert.Equal(UserData.instance.nickname, game.Label("GameOverFailPanel(Clone)/rankname4"));
+        }
+    }
+
+    [Fact]
+    public void J24_PauseResumeRestartAndExit()
+    {
+        using (GameRun game = new GameRun().Start())
+        {
+            OpenLoadout(game);
+            game.Click("LevelSelectSkillPanel/StartButton");
+            StartRace(game);
+            PlayerLogic player = PlayerLogic.instance;
+            game.Wait(1);
+            game.Click("Pause");
+            Assert.False(GameManager.instance.IsPlaying());
+            float x = player.transform.position.x;
+            game.Wait(1);
+            Assert.Equal(x, player.transform.position.x);
+            game.Click("PausePanel(Clone)/PlayButton");
+            Assert.Null(game.Find("PausePanel(Clone)"));
+            game.Wait(3.1f);
+            Assert.True(GameManager.instance.IsPlaying());
+            Assert.True(player.transform.position.x > x);
+
+            game.Click("Pause");
+            game.Click("PausePanel(Clone)/AgainButton");
+            game.Until(() => player == null && game.Find("LoadingRoot/continuebtn") != null);
+            StartRace(game);
+            Assert.True(GameManager.instance.IsPlaying());
+            Assert.True(PlayerLogic.instance.transform.position.x < 10);
+
+            game.Click("Pause");
+            game.Click("PausePanel(Clone)/ExitButton");
+            game.Until(() => game.Find("LevelSelectPanel") != null);
+            Assert.Null(game.Find("UIManager"));
+        }
+    }
+
+    [Fact]
+    public void J24_RestartNeedsTheEnergyForAnotherRun()
+    {
+        using (GameRun game = new GameRun().Start())
+        {
+            OpenLoadout(game);
+            game.Click("LevelSelectSkillPanel/StartButton");
+            StartRace(game);
+            UserData.instance.energy = 5;
+            game.Click("Pause");
+            game.Click("PausePanel(Clone)/AgainButton");
+            game.Wait(1);
+            Assert.NotNull(game.Find("PausePanel(Clone)"));
+            Assert.NotNull(GameManager.instance.GetLevelConfig());
+        }
+    }
+}
