@@ -44,6 +44,7 @@ public static class Scenes
         GameObject ui = Placeholder("UIManager", "UIManager");
         GameObject uicamera = new GameObject("Camera");
         uicamera.transform.parent = ui.transform;
+        uicamera.transform.SetSiblingIndex(0);
         uicamera.AddComponent<Camera>();
         uicamera.AddComponent<UICamera>();
         if (ftue)
@@ -113,6 +114,7 @@ public static class Scenes
         part.transform.localPosition = position;
         part.AddComponent<BoxCollider>().size = size;
     }
+
     static GameObject UIRoot(string name)
     {
         GameObject root = new GameObject(name);

@@ -21,6 +21,13 @@ public class RaceTests
         game.Wait(0.1f);
     }
 
+    static void EnterRace(GameRun game)
+    {
+        OpenLoadout(game);
+        game.Click("LevelSelectSkillPanel/StartButton");
+        StartRace(game);
+    }
+
     // a tap on the HUD's jump button
     static void Jump(GameRun game)
     {
@@ -35,7 +42,7 @@ public class RaceTests
         using (GameRun game = new GameRun().Start())
         {
             OpenLoadout(game);
-            Assert.Equal("( 0/0 )", game.Label("LevelSelectSkillPanel/CountLabel"));
+            Assert.Equal(UserData.instance.runnerdata.ToString(), game.Label("LevelSelectSkillPanel/RunnerValue"));
             game.Click("LevelSelectSkillPanel/StartButton");
             game.Until(() => game.Find("LoadingRoot") != null);
             Assert.Null(game.Find("MainPanel"));
@@ -54,9 +61,7 @@ public class RaceTests
     {
         using (GameRun game = new GameRun().Start())
         {
-            OpenLoadout(game);
-            game.Click("LevelSelectSkillPanel/StartButton");
-            StartRace(game);
+            EnterRace(game);
             PlayerLogic player = PlayerLogic.instance;
             Assert.True(GameManager.instance.IsPlaying());
 
@@ -89,19 +94,22 @@ public class RaceTests
     }
 
     [Fact]
-    public void J23_FinishingLastShowsTheFailPanel()
+    public void J23_FinishingLastShowsTheFailPanelWhoseAgainRacesAnew()
     {
         using (GameRun game = new GameRun().Start())
         {
-            OpenLoadout(game);
-            game.Click("LevelSelectSkillPanel/StartButton");
-            StartRace(game);
+            EnterRace(game);
+            // a runner slower than every rival
             PlayerLogic.instance.originspeedvalue = 10;
             PlayerLogic.instance.CalOriginSpeedX();
             PlayerLogic.instance.CalSpeedX();
             game.Until(() => game.Find("GameOverFailPanel(Clone)") != null, 60);
             Assert.Equal(0, GameManager.instance.rewardstar);
             Assert.Equal(UserData.instance.nickname, game.Label("GameOverFailPanel(Clone)/rankname4"));
+
+            game.Wait(0.1f);
+            game.Click("GameOverFailPanel(Clone)/AgainButton");
+            game.Until(() => game.Find("GameOverFailPanel(Clone)") == null && game.Find("LoadingRoot/continuebtn") != null);
         }
     }
 
@@ -110,9 +118,7 @@ public class RaceTests
     {
         using (GameRun game = new GameRun().Start())
         {
-            OpenLoadout(game);
-            game.Click("LevelSelectSkillPanel/StartButton");
-            StartRace(game);
+            EnterRace(game);
             PlayerLogic player = PlayerLogic.instance;
             game.Wait(1);
             game.Click("Pause");
@@ -145,9 +151,7 @@ public class RaceTests
     {
         using (GameRun game = new GameRun().Start())
         {
-            OpenLoadout(game);
-            game.Click("LevelSelectSkillPanel/StartButton");
-            StartRace(game);
+            EnterRace(game);
             UserData.instance.energy = 5;
             game.Click("Pause");
             game.Click("PausePanel(Clone)/AgainButton");
