@@ -17,6 +17,8 @@ namespace UnityEngine
 		}
 		// prefab content the placeholder cannot guess (inspector values, fixed slots, scripts on children), built on it once
 		public static void RegisterPrefab(string path, System.Action<GameObject> build) { Engine.s_PrefabBuilds[path] = build; }
+		// prefab content the host supplies for a path in place of the blank placeholder (until Reset)
+		public static void RegisterPrefab(string path, GameObject content) { Engine.SetAsset(content, true); Engine.s_Prefabs[path] = content; }
 		public static void Step() { Engine.Step(); }
 		public static void Run(float seconds)
 		{
