@@ -19,6 +19,7 @@ public static class Scenes
             root.AddComponent<MainUIManager>();
             root.AddComponent<UnicomBehavior>();
         });
+        Prefabs.Register();
     }
 
     static GameObject UIRoot(string name)

@@ -15,7 +15,8 @@ namespace GameServer
 {
 	public static class GameServerHost
 	{
-		// action -> "SHAPE[.FIELD] [new:|get:|put:|del:LIST[,LIST]] [formfield>profilefield] [-unstored,fields] [profilefield=value]"
+		// action -> "SHAPE[.FIELD] [new:|get:|put:|del:LIST[,LIST]] [formfield>profilefield] [-unstored,fields] [profilefield=value]
+		//            [profilelist+=formfield|id] [profilelist-=formfield|id]" (the ids named added to / removed from a profile list)
 		// SHAPE: keys (the asked profile keys), profile (mine), peer (the player named by the form's nickname or coreID),
 		// item (the stored list item: new, or found by id or name), list (a stored list, else the seed's), object, string, int (the seed's)
 		static readonly Dictionary<string, string> table = new Dictionary<string, string> {
@@ -54,7 +55,7 @@ namespace GameServer
 			{ "purchase/coin", "profile" },
 			{ "purchase/skillpoint", "profile" },
 			{ "purchase/energy", "profile" },
-			{ "purchase/character", "profile" },
+			{ "purchase/character", "profile cardlist+=character advancedlevellist+=1" },
 			{ "purchase/item", "profile" },
 			{ "purchase/treasurebox", "profile" },
 			{ "purchase/treasureboxtentimes", "profile" },
@@ -68,9 +69,9 @@ namespace GameServer
 			{ "quest/finishquest", "profile" },
 			{ "quest/finishevent", "profile" },
 			{ "quest/finishmainlinequest", "profile" },
-			{ "skill/composite", "profile" },
+			{ "skill/composite", "profile skilllist+=target" },
 			{ "skill/decomposite", "profile" },
-			{ "skill/upgradeinitiative", "profile" },
+			{ "skill/upgradeinitiative", "profile skilllist-=origin skilllist+=target" },
 			{ "guild/list", "list get:guilds" },
 			{ "guild/create", "item new:guilds id>guildid" },
 			{ "guild/search", "item get:guilds" },
@@ -100,9 +101,9 @@ namespace GameServer
 			{ "exchange/skillitem", "profile" },
 			{ "item/sell", "profile" },
 			{ "item/use", "profile" },
-			{ "equip/equip", "profile" },
-			{ "equip/unequip", "profile" },
-			{ "equip/reinforce", "profile" },
+			{ "equip/equip", "profile equipment+=newequiplist" },
+			{ "equip/unequip", "profile equipment-=target" },
+			{ "equip/reinforce", "profile equipment-=origin equipment+=target" },
 			{ "equip/recycle", "profile" },
 			{ "equip/composite", "profile" },
 		};
@@ -275,6 +276,18 @@ namespace GameServer
 					string[] a = x.Split('>', '=');
 					if (x.StartsWith("-"))
 						skip.UnionWith(x.Substring(1).Split(','));
+					else if (x.Contains("+=") || x.Contains("-="))
+					{
+						string[] b = x.Split(new[] { "+=", "-=" }, StringSplitOptions.None);
+						JArray ids = JArray.Parse((string)me.profile[b[0]]);
+						JToken v = JToken.Parse(form.ContainsKey(b[1]) ? f(b[1]) : b[1]);
+						foreach (JToken id in v is JArray ? v.ToList() : new List<JToken> { v })
+							if (x.Contains("+="))
+								ids.Add(id);
+							else
+								ids.Where(e => e.ToString() == id.ToString()).ToList().ForEach(e => e.Remove());
+						me.profile[b[0]] = ids.ToString(Formatting.None);
+					}
 					else if (x.Contains('>'))
 					{
 						skip.Add(a[0]);

@@ -1,4 +1,4 @@
-// Stand-in for NGUI 3.6: the input side (UICamera with the TV-remote key codes, UIEventListener, UIButton, UIToggle, UIInput, UIProgressBar, UISlider).
+// Stand-in for NGUI 3.6: the input side (UICamera with the TV-remote key codes, UIEventListener, UIButton, UIToggle, UIToggledObjects, UIInput, UIProgressBar, UISlider).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -165,6 +165,22 @@ public class UIToggle : MonoBehaviour
 			try { EventDelegate.Execute(onChange); }
 			finally { current = null; }
 		}
+	}
+}
+
+public class UIToggledObjects : MonoBehaviour
+{
+	public List<GameObject> activate;
+	public List<GameObject> deactivate;
+
+	void Awake () { EventDelegate.Add(GetComponent<UIToggle>().onChange, Toggle); }
+
+	public void Toggle ()
+	{
+		bool val = UIToggle.current.value;
+		if (!enabled) return;
+		if (activate != null) foreach (GameObject go in activate) if (go != null) go.SetActive(val);
+		if (deactivate != null) foreach (GameObject go in deactivate) if (go != null) go.SetActive(!val);
 	}
 }
 

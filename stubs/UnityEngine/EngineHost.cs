@@ -15,6 +15,8 @@ namespace UnityEngine
 			KeyValuePair<string, System.Action> entry = new KeyValuePair<string, System.Action>(name, build);
 			if (i >= 0) Application.s_Scenes[i] = entry; else Application.s_Scenes.Add(entry);
 		}
+		// the content a prefab's file holds that the code does not make itself (inspector-wired objects), built on its placeholder
+		public static void RegisterPrefab(string path, System.Action<GameObject> build) { Engine.s_PrefabContent.Add(new KeyValuePair<string, System.Action<GameObject>>(path, build)); }
 		public static void Step() { Engine.Step(); }
 		public static void Run(float seconds)
 		{

@@ -437,6 +437,7 @@ namespace UnityEngine
 
 		// ---- placeholders ----
 		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
+		internal static readonly List<KeyValuePair<string, Action<GameObject>>> s_PrefabContent = new List<KeyValuePair<string, Action<GameObject>>>();
 		internal static GameObject PlaceholderPrefab(string path)
 		{
 			GameObject go;
@@ -445,6 +446,7 @@ namespace UnityEngine
 			go = new GameObject(name, true) { m_Placeholder = true };
 			Type t = FindType(name);
 			if (t != null && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract) AddComponent(go, t);
+			foreach (KeyValuePair<string, Action<GameObject>> p in s_PrefabContent) if (p.Key == path) p.Value(go);
 			return s_Prefabs[path] = go;
 		}
 		internal static Transform PlaceholderChild(Transform parent, string name, int depth)
@@ -544,7 +546,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			foreach (GameObject g in Roots()) { try { DestroyNow(g); } catch (Exception e) { Debug.LogException(e); } }
-			s_Objects.Clear(); s_Components.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Touching.Clear(); s_Prefabs.Clear();
+			s_Objects.Clear(); s_Components.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Touching.Clear(); s_Prefabs.Clear(); s_PrefabContent.Clear();
 			s_Time = s_Unscaled = 0; s_Frame = 0; s_Defer = 0;
 		}
 	}

@@ -86,9 +86,9 @@ public class Inventory
         foreach (var item in itemDict)
         {
             PELVELIAItemConfig config = ConfigManager.instance.GetItemConfigByInventoryKey(item.Key);
-            if (config.fragnum > 0)
+            if (config.type == PELVELIAItemConfig.Type.EquipFragment)
             {
-                int id = config.id - 1;
+                int id = config.id + 1;
                 PELVELIAEquipConfig equip = ConfigManager.instance.GetEquipConfigByEquipLevel(id, 1);
 
                 string key = ConfigManager.instance.GetFormatInventoryKey(equip.equipid, equip.id);

@@ -11,7 +11,7 @@ public class AssetManager
 
     public Object LoadResource(string path)
     {
-        return Resources.Load(path);
+        return path.StartsWith("Sounds/") ? Resources.Load(path, typeof(AudioClip)) : Resources.Load(path);
     }
 
     public Sprite LoadSprite(string path)

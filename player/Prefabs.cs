@@ -1,0 +1,90 @@
+// Stand-in for PELVELIA's prefab files: the objects a prefab holds that the code only wires in the inspector (tab
+// toggles calling the panel's On*Selected method and showing their window, windows carrying their script), looks up
+// from more than one parent, or searches for children it may not have (a grid of items: not a placeholder).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Prefabs
+{
+    public static void Register()
+    {
+        EngineHost.RegisterPrefab("UI/InventoryPanel", p =>
+        {
+            for (int i = 1; i <= 4; i++)
+                Tab(p, "Tab" + i, 11, p.GetComponent<InventoryPanel>(), "OnCategorySelected", null);
+            Grid(Child(p, "TabContent"));
+            Child(Child(Child(p, "ItemIntro"), "Use"), "Label");
+            Child(Child(p, "InventorySaleConfirmPanel"), "ISC_Str_GetWhenSold");
+            Child(p, "InventorySaleConfirmPanel").SetActive(false);
+            Child(p, "InventoryUseConfirmPanel").SetActive(false);
+        });
+        EngineHost.RegisterPrefab("UI/InventoryItem", p => Child(Child(p, "LvGroup"), "Lv"));
+        EngineHost.RegisterPrefab("UI/CharacterPanel", p =>
+        {
+            Tab(p, "Character_Protrait", 12, null, null, null);
+            for (int i = 0; i < 10; i++)
+                Tab(Child(p, "EquipmentBox"), "EquipmentBox" + i, 12, p.GetComponent<CharacterPanel>(), "OnEquipSelected", null);
+            Child(Child(p, "EquipmentBox"), "SelectCharacterButton");
+            Child(Child(p, "LockCharacterInfo"), "BuyCharacterButton");
+            Child(Child(p, "CharacterInfo"), "BaseInfo");
+            Child(p, "DetailInfo").SetActive(false);
+        });
+        EngineHost.RegisterPrefab("UI/SmithyPanel", p =>
+        {
+            SmithyPanel smithy = p.GetComponent<SmithyPanel>();
+            GameObject reinforcement = Child(p, "Reinforcement");
+            Grid(Child(Window(reinforcement, "UpgradeWindow", typeof(ReinforcementPanel)), "ScrollView"));
+            Tab(p, "Tab1", 13, smithy, "OnSlotSelected", reinforcement);
+            GameObject recycle = Window(p, "RecycleWindow", typeof(EquipRecyclePanel));
+            Grid(Child(recycle, "ScrollView"));
+            Tab(p, "Tab2", 13, smithy, "OnSlotSelected", recycle);
+            Tab(p, "Tab3", 13, smithy, "OnSlotSelected", Window(p, "CompositeWindow", typeof(SmithyExchangePanel)));
+        });
+        EngineHost.RegisterPrefab("UI/SkillPanel", p =>
+        {
+            p.AddComponent<SkillPanelHandler>();
+            Tab(p, "TabActive", 14, null, null, Window(p, "ActiveWindow", typeof(SkillActiveHandler)));
+            Tab(p, "TabPassive", 14, null, null, Window(p, "PassiveWindow", typeof(SkillPassiveHandler)));
+            Tab(p, "TabDecompose", 14, null, null, Window(p, "DecomposeWindow", typeof(SkillDecomposeHandler)));
+            Child(Child(p, "DecomposeWindow"), "SKRPanel").SetActive(false);
+            Child(Child(Child(Child(p, "ActiveWindow"), "SkillEffectPanel"), "FragmentGroup"), "FragmentLabel");
+        });
+        EngineHost.RegisterPrefab("UI/ShopPanel", p => Tab(p, "TabCharacter", 0, null, null, Window(p, "ShopCharacter", typeof(ShopCharacter))));
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        return parent.transform.Find(name).gameObject;
+    }
+
+    static void Grid(GameObject parent)
+    {
+        GameObject grid = new GameObject("Grid");
+        grid.transform.parent = parent.transform;
+        grid.AddComponent<UIGrid>();
+    }
+
+    // a window of the prefab carrying its script, shown by its tab
+    static GameObject Window(GameObject parent, string name, Type script)
+    {
+        GameObject window = Child(parent, name);
+        window.AddComponent(script);
+        return window;
+    }
+
+    // a tab toggle of a radio group: its change calls the panel's method and shows its window
+    static void Tab(GameObject parent, string name, int group, MonoBehaviour target, string method, GameObject window)
+    {
+        GameObject go = Child(parent, name);
+        UIToggle toggle = go.GetComponent<UIToggle>();
+        toggle.group = group;
+        if (method != null)
+            toggle.onChange.Add(new EventDelegate(target, method));
+        if (window != null)
+        {
+            window.SetActive(false);
+            go.AddComponent<UIToggledObjects>().activate = new List<GameObject> { window };
+        }
+    }
+}
