@@ -70,6 +70,11 @@ public class GearTests
             game.Click("ItemInfo/UpgradeBtn");
             game.Wait(1);
             Assert.Equal("1/3", game.Label("UpgradeWindow/EquipInfo/Lv"));
+            UserData.instance.UpdateData(UserData.UpdateType.Coin, 100);
+            game.Click("SpriteUpdateBtn");
+            Assert.Equal("Not enough coins. Buy coins?", game.Label("NoticePanel/Label"));
+            game.Click("NoticePanel/CancelBtn");
+            UserData.instance.UpdateData(UserData.UpdateType.Coin, 5000);
             game.Click("SpriteUpdateBtn");
             game.Until(() => game.Label("UpgradeWindow/EquipInfo/Lv") == "2/3");
             Assert.Equal(new[] { 200022 }, UserData.instance.equipment.items);
@@ -135,6 +140,47 @@ public class GearTests
             Assert.Equal("3 / 3", game.Label("IUC_Str_useAmount"));
             game.Click("UseBtn");
             game.Until(() => game.Find("InventoryUseConfirmPanel") == null);
+        }
+    }
+
+    [Fact]
+    public void Characters_AFailedRequestTakesTheLoadingIndicatorDown()
+    {
+        using (GameRun game = new GameRun().Start())
+        {
+            game.Click("MainPanel/CharacterButton");
+            game.Wait(1);
+            game.Click("CharacterPanel/Grid/2");
+            game.Click("LockCharacterInfo/BuyCharacterButton");
+            GameServer.GameServerHost.Stop();
+            game.Click("NoticePanel/OKBtn");
+            game.Until(() => game.Find("IndicatorPanel") == null, 5);
+        }
+    }
+
+    [Fact]
+    public void Characters_NotEnoughGemsItemsOrCoinAreAnsweredByTheCodesMessages()
+    {
+        using (GameRun game = new GameRun().Start())
+        {
+            game.Click("MainPanel/CharacterButton");
+            game.Wait(1);
+            game.Click("CharacterPanel/Grid/3");
+            game.Click("LockCharacterInfo/BuyCharacterButton");
+            game.Click("NoticePanel/OKBtn");
+            Assert.Equal("Not enough gems. Buy gems?", game.Label("NoticePanel/Label"));
+            game.Click("NoticePanel/CancelBtn");
+
+            game.Click("CharacterPanel/Grid/1");
+            game.Click("GetCharacterButton");
+            UserData.instance.UpdateData(UserData.UpdateType.Inventory, "{\"40001\":3}");
+            game.Click("UpgradeCharacterButton");
+            Assert.Equal("Not enough items to advance. Open a treasure chest?", game.Label("NoticePanel/Label"));
+            game.Click("NoticePanel/CancelBtn");
+            UserData.instance.UpdateData(UserData.UpdateType.Inventory, "{\"40001\":10}");
+            UserData.instance.UpdateData(UserData.UpdateType.Coin, 500);
+            game.Click("UpgradeCharacterButton");
+            Assert.Equal("Not enough coins. Buy coins?", game.Label("NoticePanel/Label"));
         }
     }
 }

@@ -521,10 +521,10 @@ public class CharacterPanel : BasePanel
 				cmd.cardid = cardSelected;
 				MainUIManager.instance.ShowIndicatorPanel (true);
 				NetClient.instance.Post<PELVELIAUserBlob> (cmd, delegate(int status, PELVELIAUserBlob ret) {
+					MainUIManager.instance.ShowIndicatorPanel (false);
 					if (status != 0) {
 						return;
 					}
-					MainUIManager.instance.ShowIndicatorPanel (false);
 					userdata.UpdateData (UserData.UpdateType.Coin, ret.coin);//消耗着道具或物品
 					userdata.UpdateData (UserData.UpdateType.Gem, ret.gem);//消耗着道具或物品
 					userdata.UpdateData (UserData.UpdateType.Inventory, ret.inventory);
@@ -748,10 +748,10 @@ public class CharacterPanel : BasePanel
 			cmd.character = cardSelected;
 			MainUIManager.instance.ShowIndicatorPanel (true);
 			NetClient.instance.Post<PELVELIAUserBlob> (cmd, delegate(int status, PELVELIAUserBlob ret) {
+				MainUIManager.instance.ShowIndicatorPanel (false);
 				if (status != 0) {
 					return;
 				}
-				MainUIManager.instance.ShowIndicatorPanel (false);
 				userdata.UpdateData (UserData.UpdateType.Gem, ret.gem);
 				userdata.cardlist = new List<int> (JsonReader.Deserialize<int[]> (ret.cardlist));
 				userdata.advancedlevellist = new List<int> (JsonReader.Deserialize<int[]> (ret.advancedlevellist));
@@ -792,10 +792,10 @@ public class CharacterPanel : BasePanel
 		cmd.newindex = index;
 		MainUIManager.instance.ShowIndicatorPanel (true);
 		NetClient.instance.Post<PELVELIAUserBlob> (cmd, delegate(int status, PELVELIAUserBlob ret) {
+			MainUIManager.instance.ShowIndicatorPanel (false);
 			if (status != 0) {
 				return;
 			}
-			MainUIManager.instance.ShowIndicatorPanel (false);
 			UserData.instance.curcardindex = ret.curcardindex;
 			gameObject.GetComponentInChildren<CharacterListHandler> ().OnClickSelectCharacter ();
 		});
