@@ -20,6 +20,7 @@ public static class Prefabs
             Child(p, "InventoryUseConfirmPanel").SetActive(false);
         });
         EngineHost.RegisterPrefab("UI/InventoryItem", p => Child(Child(p, "LvGroup"), "Lv"));
+        EngineHost.RegisterPrefab("UI/EquipmentItem", p => Child(Child(p, "EquipBtn"), "Label").AddComponent<UILabel>());
         EngineHost.RegisterPrefab("UI/CharacterPanel", p =>
         {
             Tab(p, "Character_Protrait", 12, null, null, null);

@@ -171,7 +171,6 @@ public class UIToggle : MonoBehaviour
 public class UIToggledObjects : MonoBehaviour
 {
 	public List<GameObject> activate;
-	public List<GameObject> deactivate;
 
 	void Awake () { EventDelegate.Add(GetComponent<UIToggle>().onChange, Toggle); }
 
@@ -179,8 +178,7 @@ public class UIToggledObjects : MonoBehaviour
 	{
 		bool val = UIToggle.current.value;
 		if (!enabled) return;
-		if (activate != null) foreach (GameObject go in activate) if (go != null) go.SetActive(val);
-		if (deactivate != null) foreach (GameObject go in deactivate) if (go != null) go.SetActive(!val);
+		foreach (GameObject go in activate) if (go != null) go.SetActive(val);
 	}
 }
 
