@@ -15,8 +15,8 @@ namespace UnityEngine
 			KeyValuePair<string, System.Action> entry = new KeyValuePair<string, System.Action>(name, build);
 			if (i >= 0) Application.s_Scenes[i] = entry; else Application.s_Scenes.Add(entry);
 		}
-		// prefab content the placeholder cannot guess (inspector values, fixed slots, scripts on children), built on it once
-		public static void RegisterPrefab(string path, System.Action<GameObject> build) { Engine.s_PrefabBuilds[path] = build; }
+		// the content a prefab's file holds that the code does not make itself (inspector-wired objects), built on its placeholder
+		public static void RegisterPrefab(string path, System.Action<GameObject> build) { Engine.s_PrefabContent.Add(new KeyValuePair<string, System.Action<GameObject>>(path, build)); }
 		// prefab content the host supplies for a path in place of the blank placeholder (until Reset)
 		public static void RegisterPrefab(string path, GameObject content) { Engine.SetAsset(content, true); Engine.s_Prefabs[path] = content; }
 		public static void Step() { Engine.Step(); }
