@@ -99,6 +99,7 @@ namespace UnityEngine
 				}
 			}
 			Type found;
+			if (name != null && !s_Types.TryGetValue(name, out found)) foreach (KeyValuePair<string, Type> kv in s_Types) if (string.Equals(kv.Key, name, StringComparison.OrdinalIgnoreCase)) return kv.Value;
 			return name != null && s_Types.TryGetValue(name, out found) ? found : null;
 		}
 
@@ -436,9 +437,8 @@ namespace UnityEngine
 		}
 
 		// ---- placeholders ----
-		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
-		internal static readonly Dictionary<string, Action<GameObject>> s_PrefabBuilds = new Dictionary<string, Action<GameObject>>();
-		internal static readonly HashSet<string> s_WholePrefabs = new HashSet<string>();
+		internal static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
+		internal static readonly List<KeyValuePair<string, Action<GameObject>>> s_PrefabContent = new List<KeyValuePair<string, Action<GameObject>>>();
 		internal static GameObject PlaceholderPrefab(string path)
 		{
 			GameObject go;
@@ -447,9 +447,7 @@ namespace UnityEngine
 			go = new GameObject(name, true) { m_Placeholder = true };
 			Type t = FindType(name);
 			if (t != null && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract) AddComponent(go, t);
-			Action<GameObject> build;
-			if (s_PrefabBuilds.TryGetValue(path, out build)) build(go);
-			if (s_WholePrefabs.Contains(path)) foreach (Transform c in go.GetComponentsInChildren<Transform>(true)) c.m_GameObject.m_Placeholder = false;
+			foreach (KeyValuePair<string, Action<GameObject>> p in s_PrefabContent) if (p.Key == path) p.Value(go);
 			return s_Prefabs[path] = go;
 		}
 		internal static Transform PlaceholderChild(Transform parent, string name, int depth)
@@ -549,7 +547,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			foreach (GameObject g in Roots()) { try { DestroyNow(g); } catch (Exception e) { Debug.LogException(e); } }
-			s_Objects.Clear(); s_Components.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Touching.Clear(); s_Prefabs.Clear();
+			s_Objects.Clear(); s_Components.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Touching.Clear(); s_Prefabs.Clear(); s_PrefabContent.Clear();
 			s_Time = s_Unscaled = 0; s_Frame = 0; s_Defer = 0;
 		}
 	}

@@ -14,7 +14,7 @@ public sealed class PvPRun : IDisposable
     public readonly GameRun game;
     public readonly int port = GameRun.FreePort();
 
-    public PvPRun(string account = "tester")
+    public PvPRun(string account = "pvp")
     {
         game = new GameRun(account);
         PvPServer.PvPServerHost.Start(port);
@@ -272,6 +272,17 @@ public class PvPTests
             rival.Send(new KickPlayerFunc { index = 1 });
             game.Until(() => game.Label("NoticePanel/Label") == "You are no longer in the room.");
             Assert.NotNull(game.Find("PVPRoomPanel"));
+        }
+    }
+
+    [Fact]
+    public void J30_TheHallWantsTheLearnedSkillsEquipped()
+    {
+        using (PvPRun pvp = new PvPRun("tester"))
+        {
+            pvp.Hall();
+            pvp.game.Until(() => pvp.game.Label("NoticePanel/Label") == "Equip your skills first.");
+            Assert.Null(GameObject.Find("RakNetConnection"));
         }
     }
 
