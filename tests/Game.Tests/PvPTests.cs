@@ -37,7 +37,7 @@ public sealed class PvPRun : IDisposable
     }
 
     // a room of the game's player that the rival joins ready, started by the player; the rival loads the race too
-    public StartGameLoadingNotification Race(Rival rival)
+    public void Race(Rival rival)
     {
         Hall();
         game.Until(() => game.Find("PVPRoomPanel/Btn_CreateRoom") != null);
@@ -48,9 +48,7 @@ public sealed class PvPRun : IDisposable
         rival.Send(new PlayerPrepareFunc { ready = true });
         game.Until(() => game.Find("Player2/Ready") != null);
         game.Click("Player1/BeReadyBtn");
-        StartGameLoadingNotification start = rival.Hear<StartGameLoadingNotification>();
-        rival.Load(start, 1, "Swift");
-        return start;
+        rival.Load(rival.Hear<StartGameLoadingNotification>(), 1, "Swift");
     }
 
     public void Type(string path, string text)
@@ -73,7 +71,7 @@ public sealed class Rival : IDisposable
     readonly GameRun game;
     readonly RakPeerInterface lobby = RakPeerInterface.GetInstance();
     RakPeerInterface match;
-    public readonly List<object> heard = new List<object>();
+    readonly List<object> heard = new List<object>();
 
     public Rival(PvPRun pvp, string nick)
     {
@@ -142,17 +140,15 @@ public sealed class Rival : IDisposable
     {
         match = RakPeerInterface.GetInstance();
         Connect(match, start.ip, start.port);
-        GameLoadedMessage loaded = new GameLoadedMessage();
+        GameLoadedMessage loaded = new GameLoadedMessage { id = index };
         loaded.GameLoadedMessage_Set(new PvP.PlayerProfile { name = nick, cardid = 1, advancedlevel = 1, level = 1, speedbuffmax = 100, equip = "[]", initiativeskills = "[]", initiativeskilllevels = "[]", passiveskills = "[]", passiveskilllevels = "[]" }, start.gameId, index);
-        loaded.id = index;
         Send(loaded);
     }
 
     public void Position(float x, float hp)
     {
-        UpdatePositionMessage m = new UpdatePositionMessage();
+        UpdatePositionMessage m = new UpdatePositionMessage { id = 1 };
         m.UpdatePositionMessage_Set(0, new PlayerPosition { id = 1, x = x, y = UnitLogic.yOriginPos, xspeed = 20, hp = hp });
-        m.id = 1;
         Send(m);
     }
 
@@ -178,7 +174,6 @@ public sealed class Rival : IDisposable
 
 public class PvPTests
 {
-
     [Fact]
     public void J30_HallRoomsAndAutoMatchWithASecondPlayer()
     {
@@ -313,7 +308,7 @@ public class PvPTests
         using (Rival rival = new Rival(pvp, "Swift"))
         {
             GameRun game = pvp.game;
-            StartGameLoadingNotification start = pvp.Race(rival);
+            pvp.Race(rival);
             Assert.Equal("Runner", rival.Hear<UpdateProfileMessage>(m => m.id == 0).profile.name);
             string match = rival.Hear<StartGameMessage>().unique_id;
             game.Until(() => GameManager.instance != null && GameManager.instance.IsPlaying(), 30);
