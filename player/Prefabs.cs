@@ -72,6 +72,55 @@ public static class Prefabs
             Tab(p, "TabExchange", 1, null, null, Window(p, "ShopExchange", typeof(ShopExchange)));
             Tab(p, "TabSkillRecycle", 1, null, null, Window(p, "ShopSkillRecycle", typeof(ShopSkillRecycle)));
         });
+        EngineHost.RegisterPrefab("UI/MainPanel", p =>
+        {
+            Message(p, "Chat", "OnClickChat");
+            Message(p, "Guild", "OnClickMenu");
+        });
+        EngineHost.RegisterPrefab("UI/SignInPanel", p =>
+        {
+            Child(p, "Btn_shang");
+            Child(p, "Btn_xia");
+        });
+        EngineHost.RegisterPrefab("UI/SystemSettingPanel", p =>
+        {
+            Child(p, "BackgroundMusicCheckBox").AddComponent<UIToggle>();
+            Child(p, "GameMusicCheckBox").AddComponent<UIToggle>();
+            Tab(p, "LeftHand", 21, null, null, null);
+            Tab(p, "RightHand", 21, null, null, null);
+        });
+        EngineHost.RegisterPrefab("UI/MailBoxPanel", p =>
+        {
+            for (int i = 1; i <= 4; i++)
+                Child(p, "MailGroup/ItemGroup/Item" + i + "/Num");
+        });
+        EngineHost.RegisterPrefab("UI/RankingPanel", p =>
+        {
+            Tab(p, "Tab1", 22, null, null, null);
+            Tab(p, "Tab2", 22, null, null, null);
+        });
+        EngineHost.RegisterPrefab("UI/GuildPanel", p =>
+        {
+            GameObject inguild = Window(p, "InGuild", typeof(GuildPanelInGuild));
+            Child(inguild, "InfoGroup/MemberPanel/ManageBack");
+            Tab(inguild, "TabGroup/TabGuild", 23, null, null, null);
+            Tab(inguild, "TabGroup/TabGuildInfo", 23, null, null, null);
+            Window(p, "NotInGuild", typeof(GuildPanelNotInGuild));
+        });
+        EngineHost.RegisterPrefab("UI/GuildApplyItem", p => p.AddComponent<UIToggle>());
+        EngineHost.RegisterPrefab("UI/GuildNoticeResetPanel", p =>
+        {
+            GameObject input = Child(p, "Input");
+            input.AddComponent<UIInput>().label = input.AddComponent<UILabel>();
+        });
+    }
+
+    // a button whose click the editor sends to a method of the panel (NGUI's UIButtonMessage)
+    static void Message(GameObject panel, string button, string function)
+    {
+        UIButtonMessage message = panel.transform.Find(button).gameObject.AddComponent<UIButtonMessage>();
+        message.target = panel;
+        message.functionName = function;
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -19,6 +19,9 @@ public static class Scenes
             GameObject root = UIRoot("UI Root");
             root.AddComponent<MainUIManager>();
             root.AddComponent<UnicomBehavior>();
+            AudioSource music = root.GetComponentInChildren<AudioSource>();
+            music.clip = Resources.Load<AudioClip>("Sounds/bgm_main");
+            music.loop = true;
         });
         EngineHost.RegisterScene("Loading", () => Placeholder("LoadingRoot", "LoadingScene"));
         EngineHost.RegisterScene("Running", () => Race(false));

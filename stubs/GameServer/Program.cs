@@ -15,7 +15,7 @@ namespace GameServer
 {
 	public static class GameServerHost
 	{
-		// action -> "SHAPE[.FIELD] [new:|get:|put:|del:LIST[,LIST]] [formfield>profilefield] [-unstored,fields] [profilefield=value]
+		// action -> "SHAPE[.FIELD] [new:|get:|put:|del:LIST[,LIST]] [!status when no item] [formfield>profilefield] [-unstored,fields] [profilefield=value]
 		//            [profilelist+=formfield|id] [profilelist-=formfield|id]" (the ids named added to / removed from a profile list)
 		// SHAPE: keys (the asked profile keys), profile (mine), peer (the player named by the form's nickname or coreID),
 		// item (the stored list item: new, or found by id or name), list (a stored list, else the seed's), object, string, int (the seed's)
@@ -74,8 +74,8 @@ namespace GameServer
 			{ "skill/upgradeinitiative", "profile skilllist-=origin skilllist+=target" },
 			{ "guild/list", "list get:guilds" },
 			{ "guild/create", "item new:guilds id>guildid" },
-			{ "guild/search", "item get:guilds" },
-			{ "guild/join", "profile id>guildid" },
+			{ "guild/search", "item get:guilds !305" },
+			{ "guild/join", "profile" },
 			{ "guild/quickjoin", "profile" },
 			{ "guild/getinfo", "item get:guilds" },
 			{ "guild/handleapply", "item get:guilds" },
@@ -244,6 +244,10 @@ namespace GameServer
 			if (me != null)
 				vars["uid"] = me.uid;
 
+			int kept = me == null ? 0 : Keep(action, f, me, vars);
+			if (kept != 0)
+				return kept;
+
 			JToken item = null;
 			JArray list = null;
 			string op = t.Skip(1).FirstOrDefault(x => Regex.IsMatch(x, "^(new|get|put|del):"));
@@ -262,7 +266,7 @@ namespace GameServer
 				{
 					item = list.FirstOrDefault(x => (string)x["id"] == f("id") || f("name") != "" && (string)x["name"] == f("name"));
 					if (item == null)
-						return 1;
+						return t.Any(x => x.StartsWith("!")) ? int.Parse(t.First(x => x.StartsWith("!")).Substring(1)) : 1;
 					if (op.StartsWith("put:"))
 						foreach (KeyValuePair<string, string> kv in form)
 							if (kv.Key != "id" && kv.Key != "coreID")
@@ -341,6 +345,85 @@ namespace GameServer
 				data["additionalvalue"] = add.Type == JTokenType.String ? add : new JValue(add.ToString(Formatting.None));
 			if (field != null)
 				data = data[field];
+			return 0;
+		}
+
+		// what an action keeps beyond its form fields: a mail removed, a check-in counted, a guild's applications, members and lead
+		static int Keep(string action, Func<string, string> f, Player me, JObject vars)
+		{
+			if (action == "mail/readmail")
+			{
+				JObject mail = JObject.Parse((string)me.profile["mail"]);
+				mail.Remove(f("id"));
+				me.profile["mail"] = mail.ToString(Formatting.None);
+			}
+			if (action == "checkin/checkin")
+			{
+				JObject count = JObject.Parse((string)me.profile["purchasecount"]);
+				count["checkin"] = 1;
+				me.profile["purchasecount"] = count.ToString(Formatting.None);
+				me.profile["checkinprogress"] = (int)me.profile["checkinprogress"] + 1;
+			}
+			if (!Regex.IsMatch(action, "^guild/(join|quickjoin|handleapply|managemember|transferlead|quit|dissolve)$"))
+				return 0;
+			JObject g = (JObject)List("guilds").FirstOrDefault(x => action == "guild/quickjoin" || (string)x["id"] == f("id"));
+			if (g == null)
+				return 0;
+			JArray member = (JArray)g["member"], apply = (JArray)g["applylist"];
+			Func<JArray, string, JToken> find = (a, uid) => a.FirstOrDefault(x => (string)x["userid"] == uid);
+			Action<string, JToken> join = (uid, id) => players.Find(x => x.uid.ToString() == uid).profile["guildid"] = id;
+			JToken m;
+			switch (action)
+			{
+			case "guild/join":
+				apply.Add(Fill(Seed("objects", "guild/member"), vars));
+				return 301;
+			case "guild/quickjoin":
+				member.Add(Fill(Seed("objects", "guild/member"), vars));
+				join(me.uid.ToString(), g["id"]);
+				break;
+			case "guild/handleapply":
+				foreach (JToken uid in JArray.Parse(f("applylist")))
+					if ((m = find(apply, (string)uid)) != null)
+					{
+						m.Remove();
+						if (f("agree") == "1")
+						{
+							member.Add(m);
+							join((string)uid, g["id"]);
+						}
+					}
+				break;
+			case "guild/managemember":
+				if ((m = find(member, f("memberid"))) == null)
+					return 1;
+				if (f("identity") == "-1")
+				{
+					m.Remove();
+					join(f("memberid"), -1);
+				}
+				else
+					m["identity"] = int.Parse(f("identity"));
+				break;
+			case "guild/transferlead":
+				if ((m = find(member, f("newlead"))) == null)
+					return 1;
+				m.Remove();
+				g["lead"]["identity"] = 0;
+				member.Add(g["lead"].DeepClone());
+				m["identity"] = 3;
+				g["lead"] = m;
+				break;
+			case "guild/quit":
+				if ((m = find(member, me.uid.ToString())) != null)
+					m.Remove();
+				break;
+			case "guild/dissolve":
+				foreach (JToken x in member)
+					join((string)x["userid"], -1);
+				break;
+			}
+			g["membercount"] = member.Count;
 			return 0;
 		}
 

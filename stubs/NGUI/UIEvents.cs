@@ -1,4 +1,4 @@
-// Stand-in for NGUI 3.6: the input side (UICamera with the TV-remote key codes, UIEventListener, UIButton, UIToggle, UIToggledObjects, UIInput, UIProgressBar, UISlider).
+// Stand-in for NGUI 3.6: the input side (UICamera with the TV-remote key codes, UIEventListener, UIButton, UIButtonMessage, UIToggle, UIToggledObjects, UIInput, UIProgressBar, UISlider).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -106,6 +106,19 @@ public class UIButton : MonoBehaviour
 			try { EventDelegate.Execute(onClick); }
 			finally { current = null; }
 		}
+	}
+}
+
+public class UIButtonMessage : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+
+	void OnClick ()
+	{
+		if (!enabled || string.IsNullOrEmpty(functionName)) return;
+		if (target == null) target = gameObject;
+		target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }
 

@@ -49,9 +49,11 @@ public class UIGrid : MonoBehaviour
 	public void AddChild (Transform trans, int index)
 	{
 		if (trans == null) return;
+		BetterList<Transform> list = GetChildList();
 		trans.parent = transform;
 		if (index >= 0 && index < transform.childCount) trans.SetSiblingIndex(index);
-		ResetPosition(GetChildList());
+		list.Add(trans);
+		ResetPosition(list);
 		repositionNow = true;
 	}
 

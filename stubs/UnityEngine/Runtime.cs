@@ -264,7 +264,7 @@ namespace UnityEngine
 			if (w is WaitForEndOfFrame) return false;
 			if (w is Coroutine) return ((Coroutine)w).done;
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
-			if (w is WWW) return ((WWW)w).isDone;
+			if (w is WWW) return s_Frame > co.frame && ((WWW)w).isDone;
 			return s_Frame > co.frame;
 		}
 		static void RunCoroutines(bool endOfFrame)
