@@ -52,6 +52,19 @@ public static class Prefabs
             Child(Child(p, "DecomposeWindow"), "SKRPanel").SetActive(false);
             Child(Child(Child(Child(p, "ActiveWindow"), "SkillEffectPanel"), "FragmentGroup"), "FragmentLabel");
         });
+        EngineHost.RegisterPrefab("UI/LevelSelectSkillPanel", p =>
+        {
+            foreach (string grid in new[] { "activeskillgrid", "passiveskillgrid" })
+                Grid(Child(p, "scrollview")).name = grid;
+            for (int i = 1; i <= 5; i++)
+                Child(Child(Child(p, "SkillSelected"), "Slot" + i), "SelSkill" + i);
+        });
+        EngineHost.RegisterPrefab("UI/LevelSelectSkillItem", p =>
+        {
+            Child(p, "Icon");
+            foreach (string name in new[] { "Icon_Shadow", "Icon_Right", "tic" })
+                Child(p, name).SetActive(false);
+        });
         EngineHost.RegisterPrefab("UI/PurchaseCoinPanel", go => go.AddComponent<PurchaseComplexPanel>().paneltype = PurchaseComplexPanel.PurchaseType.Coin);
         EngineHost.RegisterPrefab("UI/PurchaseSkillPointPanel", go => go.AddComponent<PurchaseComplexPanel>().paneltype = PurchaseComplexPanel.PurchaseType.SkillPoint);
         EngineHost.RegisterPrefab("UI/LuckyPanel", go =>
@@ -79,11 +92,12 @@ public static class Prefabs
         return parent.transform.Find(name).gameObject;
     }
 
-    static void Grid(GameObject parent)
+    static GameObject Grid(GameObject parent)
     {
         GameObject grid = new GameObject("Grid");
         grid.transform.parent = parent.transform;
         grid.AddComponent<UIGrid>();
+        return grid;
     }
 
     // a window of the prefab carrying its script, shown by its tab

@@ -21,9 +21,16 @@ public class RaceTests
         game.Wait(0.1f);
     }
 
+    // the learned skill (Fire Bomb) in the loadout's slot: a click on its icon in the grid
+    static void ChooseSkill(GameRun game)
+    {
+        game.Click("activeskillgrid/9");
+    }
+
     static void EnterRace(GameRun game)
     {
         OpenLoadout(game);
+        ChooseSkill(game);
         game.Click("LevelSelectSkillPanel/StartButton");
         StartRace(game);
     }
@@ -44,9 +51,13 @@ public class RaceTests
             OpenLoadout(game);
             Assert.Equal(UserData.instance.runnerdata.ToString(), game.Label("LevelSelectSkillPanel/RunnerValue"));
             game.Click("LevelSelectSkillPanel/StartButton");
+            Assert.Equal("Choose your skills first.", game.Label("NoticePanel/Label"));
+            Assert.NotNull(game.Find("LevelSelectSkillPanel"));
+            ChooseSkill(game);
+            game.Click("LevelSelectSkillPanel/StartButton");
             game.Until(() => game.Find("LoadingRoot") != null);
             Assert.Null(game.Find("MainPanel"));
-            Assert.Empty(UserData.instance.initiativeskill);
+            Assert.Equal(new[] { 9 }, UserData.instance.initiativeskill);
             game.Until(() => game.Find("LoadingRoot/continuebtn") != null);
             Assert.Equal("已加载完成，快快开始游戏吧！", game.Label("LoadingRoot/loadinglabel"));
             game.Wait(0.1f);
