@@ -77,6 +77,19 @@ public static class Scenes
         for (int i = 0; i < 5; i++)
             Chunk("Levels/Benefits/Coins", "Coin", "Benefit", 0, new Vector3(100 + 20 * i, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
         Chunk("Levels/Benefits/Coins", "SpeedRuby", "Benefit", 0, new Vector3(60, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
+        foreach (Obstacle.ObstalceType type in System.Enum.GetValues(typeof(Obstacle.ObstalceType)))
+            SkillObstacle(type);
+    }
+
+    // an obstacle a skill puts in the race: its type as the inspector sets it, the tag and trigger the runners meet
+    static void SkillObstacle(Obstacle.ObstalceType type)
+    {
+        EngineHost.RegisterPrefab("Objects/" + type, p =>
+        {
+            p.tag = "Obstacles";
+            p.AddComponent<BoxCollider>().size = new Vector3(4, 4, 400);
+            p.GetComponent<Obstacle>().type = type;
+        });
     }
 
     // a runner's body: the trail it shows and what its triggers need

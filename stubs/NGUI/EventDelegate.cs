@@ -140,9 +140,22 @@ public class BetterList<T> : IEnumerable<T>
 	public T[] ToArray () { T[] a = new T[size]; System.Array.Copy(buffer, a, size); return a; }
 	public void Clear () { System.Array.Clear(buffer, 0, buffer.Length); size = 0; }
 
+	// NGUI's sort: swaps neighbours out of order until none is (a comparer that is not a strict order does not make it fail)
 	public void Sort (CompareFunc comparer)
 	{
-		T[] sorted = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(ToArray(), x => x, Comparer<T>.Create((a, b) => comparer(a, b))));
-		System.Array.Copy(sorted, buffer, size);
+		for (bool changed = true; changed; )
+		{
+			changed = false;
+			for (int i = 0; i + 1 < size; ++i)
+			{
+				if (comparer(buffer[i], buffer[i + 1]) > 0)
+				{
+					T temp = buffer[i];
+					buffer[i] = buffer[i + 1];
+					buffer[i + 1] = temp;
+					changed = true;
+				}
+			}
+		}
 	}
 }

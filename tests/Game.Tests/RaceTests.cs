@@ -27,7 +27,7 @@ public class RaceTests
         game.Click("activeskillgrid/9");
     }
 
-    static void EnterRace(GameRun game)
+    internal static void EnterRace(GameRun game)
     {
         OpenLoadout(game);
         ChooseSkill(game);

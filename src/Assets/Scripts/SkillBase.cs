@@ -67,7 +67,7 @@ public class SkillBase
 	}
 	
 	public DisableType GetDisable(){
-		for (int i = 1; i < 4; i++) {
+		for (int i = 1; i < 5; i++) {
 			DisableType tempdt = (DisableType)i; 
 			string tempString = ConfigManager.instance.GetInGameConfigStringValue (tempdt.ToString ());
 			string[] strlist = tempString.Split(',');

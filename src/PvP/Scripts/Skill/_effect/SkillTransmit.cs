@@ -98,7 +98,7 @@ class SkillTransmit : SkillBase
         rank.Remove(random);
 
         updateRankList();
-        newrank.Insert(index, random);
+        newrank.Insert(newrank.FindAll(r => r < index).Count, random);
         //switch over
         for (int i = 0; i < hit_targets.Count; i++)
         {
