@@ -52,6 +52,12 @@ public static class Prefabs
             Child(Child(p, "DecomposeWindow"), "SKRPanel").SetActive(false);
             Child(Child(Child(Child(p, "ActiveWindow"), "SkillEffectPanel"), "FragmentGroup"), "FragmentLabel");
         });
+        EngineHost.RegisterPrefab("UI/LevelSelectSkillPanel", p =>
+        {
+            foreach (string name in new[] { "activeskillgrid", "passiveskillgrid" })
+                Grid(p).name = name;
+        });
+        EngineHost.RegisterPrefab("UI/LevelSelectSkillItem", p => p.transform.Find("Icon"));
         EngineHost.RegisterPrefab("UI/PurchaseCoinPanel", go => go.AddComponent<PurchaseComplexPanel>().paneltype = PurchaseComplexPanel.PurchaseType.Coin);
         EngineHost.RegisterPrefab("UI/PurchaseSkillPointPanel", go => go.AddComponent<PurchaseComplexPanel>().paneltype = PurchaseComplexPanel.PurchaseType.SkillPoint);
         EngineHost.RegisterPrefab("UI/LuckyPanel", go =>
@@ -79,11 +85,12 @@ public static class Prefabs
         return parent.transform.Find(name).gameObject;
     }
 
-    static void Grid(GameObject parent)
+    static GameObject Grid(GameObject parent)
     {
         GameObject grid = new GameObject("Grid");
         grid.transform.parent = parent.transform;
         grid.AddComponent<UIGrid>();
+        return grid;
     }
 
     // a window of the prefab carrying its script, shown by its tab

@@ -50,10 +50,14 @@ public static class Scenes
         uicamera.AddComponent<UICamera>();
         if (ftue)
         {
-            Placeholder("FTUELogic", "FTUELogic");
+            Placeholder("FTUELogic", "FTUELogic").transform.position = new Vector3(0, -32, 0);
             Placeholder("FTUEUI", "FTUEUI");
+            Placeholder("FTUEStartTipPanel", "FTUEStartTipPanel");
+            new GameObject("tianrutian");
         }
-        new GameObject("PreloaderManager").AddComponent<PreloaderManager>();
+        // the tutorial's runner is FTUELogic: GameManager loads no level without a preloader (nor does the tutorial's end clear one)
+        if (!ftue)
+            new GameObject("PreloaderManager").AddComponent<PreloaderManager>();
         new GameObject("GameManager").AddComponent<GameManager>().gameObject.AddComponent<AudioSource>();
     }
 
@@ -77,6 +81,20 @@ public static class Scenes
         for (int i = 0; i < 5; i++)
             Chunk("Levels/Benefits/Coins", "Coin", "Benefit", 0, new Vector3(100 + 20 * i, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
         Chunk("Levels/Benefits/Coins", "SpeedRuby", "Benefit", 0, new Vector3(60, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
+        // the tutorial: the runner's skill alert and shield label, the HUD parts and panels its steps show
+        EngineHost.RegisterPrefab("FTUELogic", p =>
+        {
+            p.transform.Find("Skill").gameObject.SetActive(false);
+            p.transform.Find("DefenseLabel").gameObject.SetActive(false);
+        });
+        EngineHost.RegisterPrefab("FTUEUI", p =>
+        {
+            FTUEUI ui = p.GetComponent<FTUEUI>();
+            foreach (GameObject go in new[] { ui.jumpbutton, ui.speedupbutton, ui.skill1, ui.skill2, ui.conversation, ui.gameendpanel,
+                ui.buttonindicator, ui.sliderindicator, ui.jump1indicator, ui.jump2indicator, ui.jump3indicator })
+                go.SetActive(false);
+            ui.conversation.transform.Find("CharacterImage").gameObject.AddComponent<BoxCollider>();
+        });
     }
 
     // a runner's body: the trail it shows and what its triggers need

@@ -15,7 +15,7 @@ namespace GameServer
 {
 	public static class GameServerHost
 	{
-		// action -> "SHAPE[.FIELD] [new:|get:|put:|del:LIST[,LIST]] [formfield>profilefield] [-unstored,fields] [profilefield=value]
+		// action[?field=value&...: for the requests whose form, else profile, has those values] -> "SHAPE[.FIELD] [new:|get:|put:|del:LIST[,LIST]] [formfield>profilefield] [-unstored,fields] [profilefield=value]
 		//            [profilelist+=formfield|id] [profilelist-=formfield|id]" (the ids named added to / removed from a profile list)
 		// SHAPE: keys (the asked profile keys), profile (mine), peer (the player named by the form's nickname or coreID),
 		// item (the stored list item: new, or found by id or name), list (a stored list, else the seed's), object, string, int (the seed's)
@@ -37,6 +37,7 @@ namespace GameServer
 			{ "chat/p2g/get", "list get:p2g{groupID}" },
 			{ "chat/p2g/send", "string new:p2g{groupID}" },
 			{ "pve/getResult", "profile -level,coin,skillpoint" },
+			{ "pve/getResult?level=0&ftueprogress=1", "profile -level,coin,skillpoint ftueprogress=100" },
 			{ "pve/sweepOnce", "profile -level" },
 			{ "pve/sweepTenTimes", "profile -level" },
 			{ "pve/getworldreward", "profile rewardprogress=[0]" },
@@ -228,7 +229,9 @@ namespace GameServer
 			}
 
 			Player me = cookie != null && sessions.TryGetValue(cookie, out p) ? p : players.Find(x => x.coreID == f("coreID"));
-			string[] t = (table.TryGetValue(action, out string line) ? line : "profile").Split(' ');
+			Func<string, string> val = k => form.ContainsKey(k) ? f(k) : me == null ? null : (string)me.profile[k];
+			string line = table.FirstOrDefault(e => e.Key.StartsWith(action + "?") && e.Key.Substring(action.Length + 1).Split('&').All(q => val(q.Split('=')[0]) == q.Split('=')[1])).Value;
+			string[] t = (line ?? (table.TryGetValue(action, out line) ? line : "profile")).Split(' ');
 			string shape = t[0], field = null;
 			if (shape.Contains('.'))
 			{

@@ -92,6 +92,7 @@ public class FTUELogic : MonoBehaviour
 			NetClient.instance.Post<PELVELIAUserBlob>(pveres, (status, res) => {
 				if (status != 0) {
 					FTUEUI.instance.GameEnd(null);
+					return;
 				} else {
 					JSCPVEResult obj = JsonFx.Json.JsonReader.Deserialize<JSCPVEResult>(res.additionalvalue);
 					FTUEUI.instance.GameEnd(obj);
