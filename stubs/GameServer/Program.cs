@@ -15,7 +15,7 @@ namespace GameServer
 {
 	public static class GameServerHost
 	{
-		// action -> "SHAPE[.FIELD] [new:|get:|put:|del:LIST[,LIST]] [formfield>profilefield] [-unstored,fields] [profilefield=value]
+		// action[?field=value&...: for the requests whose form, else profile, has those values] -> "SHAPE[.FIELD] [new:|get:|put:|del:LIST[,LIST]] [!status when no item] [formfield>profilefield] [-unstored,fields] [profilefield=value]
 		//            [profilelist+=formfield|id] [profilelist-=formfield|id]" (the ids named added to / removed from a profile list)
 		// SHAPE: keys (the asked profile keys), profile (mine), peer (the player named by the form's nickname or coreID),
 		// item (the stored list item: new, or found by id or name), list (a stored list, else the seed's), object, string, int (the seed's)
@@ -37,6 +37,7 @@ namespace GameServer
 			{ "chat/p2g/get", "list get:p2g{groupID}" },
 			{ "chat/p2g/send", "string new:p2g{groupID}" },
 			{ "pve/getResult", "profile -level,coin,skillpoint" },
+			{ "pve/getResult?level=0&ftueprogress=1", "profile -level,coin,skillpoint ftueprogress=100" },
 			{ "pve/sweepOnce", "profile -level" },
 			{ "pve/sweepTenTimes", "profile -level" },
 			{ "pve/getworldreward", "profile rewardprogress=[0]" },
@@ -75,8 +76,8 @@ namespace GameServer
 			{ "skill/upgradeinitiative", "profile skilllist-=origin skilllist+=target" },
 			{ "guild/list", "list get:guilds" },
 			{ "guild/create", "item new:guilds id>guildid" },
-			{ "guild/search", "item get:guilds" },
-			{ "guild/join", "profile id>guildid" },
+			{ "guild/search", "item get:guilds !305" },
+			{ "guild/join", "profile" },
 			{ "guild/quickjoin", "profile" },
 			{ "guild/getinfo", "item get:guilds" },
 			{ "guild/handleapply", "item get:guilds" },
@@ -229,7 +230,9 @@ namespace GameServer
 			}
 
 			Player me = cookie != null && sessions.TryGetValue(cookie, out p) ? p : players.Find(x => x.coreID == f("coreID"));
-			string[] t = (table.TryGetValue(action, out string line) ? line : "profile").Split(' ');
+			Func<string, string> val = k => form.ContainsKey(k) ? f(k) : me == null ? null : (string)me.profile[k];
+			string line = table.FirstOrDefault(e => e.Key.StartsWith(action + "?") && e.Key.Substring(action.Length + 1).Split('&').All(q => val(q.Split('=')[0]) == q.Split('=')[1])).Value;
+			string[] t = (line ?? (table.TryGetValue(action, out line) ? line : "profile")).Split(' ');
 			string shape = t[0], field = null;
 			if (shape.Contains('.'))
 			{
@@ -244,6 +247,10 @@ namespace GameServer
 			vars["now"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			if (me != null)
 				vars["uid"] = me.uid;
+
+			int kept = me == null ? 0 : Keep(action, f, me, vars);
+			if (kept != 0)
+				return kept;
 
 			JToken item = null;
 			JArray list = null;
@@ -263,7 +270,7 @@ namespace GameServer
 				{
 					item = list.FirstOrDefault(x => (string)x["id"] == f("id") || f("name") != "" && (string)x["name"] == f("name"));
 					if (item == null)
-						return 1;
+						return t.Any(x => x.StartsWith("!")) ? int.Parse(t.First(x => x.StartsWith("!")).Substring(1)) : 1;
 					if (op.StartsWith("put:"))
 						foreach (KeyValuePair<string, string> kv in form)
 							if (kv.Key != "id" && kv.Key != "coreID")
@@ -342,6 +349,85 @@ namespace GameServer
 				data["additionalvalue"] = add.Type == JTokenType.String ? add : new JValue(add.ToString(Formatting.None));
 			if (field != null)
 				data = data[field];
+			return 0;
+		}
+
+		// what an action keeps beyond its form fields: a mail removed, a check-in counted, a guild's applications, members and lead
+		static int Keep(string action, Func<string, string> f, Player me, JObject vars)
+		{
+			if (action == "mail/readmail")
+			{
+				JObject mail = JObject.Parse((string)me.profile["mail"]);
+				mail.Remove(f("id"));
+				me.profile["mail"] = mail.ToString(Formatting.None);
+			}
+			if (action == "checkin/checkin")
+			{
+				JObject count = JObject.Parse((string)me.profile["purchasecount"]);
+				count["checkin"] = 1;
+				me.profile["purchasecount"] = count.ToString(Formatting.None);
+				me.profile["checkinprogress"] = (int)me.profile["checkinprogress"] + 1;
+			}
+			if (!Regex.IsMatch(action, "^guild/(join|quickjoin|handleapply|managemember|transferlead|quit|dissolve)$"))
+				return 0;
+			JObject g = (JObject)List("guilds").FirstOrDefault(x => action == "guild/quickjoin" || (string)x["id"] == f("id"));
+			if (g == null)
+				return 0;
+			JArray member = (JArray)g["member"], apply = (JArray)g["applylist"];
+			Func<JArray, string, JToken> find = (a, uid) => a.FirstOrDefault(x => (string)x["userid"] == uid);
+			Action<string, JToken> join = (uid, id) => players.Find(x => x.uid.ToString() == uid).profile["guildid"] = id;
+			JToken m;
+			switch (action)
+			{
+			case "guild/join":
+				apply.Add(Fill(Seed("objects", "guild/member"), vars));
+				return 301;
+			case "guild/quickjoin":
+				member.Add(Fill(Seed("objects", "guild/member"), vars));
+				join(me.uid.ToString(), g["id"]);
+				break;
+			case "guild/handleapply":
+				foreach (JToken uid in JArray.Parse(f("applylist")))
+					if ((m = find(apply, (string)uid)) != null)
+					{
+						m.Remove();
+						if (f("agree") == "1")
+						{
+							member.Add(m);
+							join((string)uid, g["id"]);
+						}
+					}
+				break;
+			case "guild/managemember":
+				if ((m = find(member, f("memberid"))) == null)
+					return 1;
+				if (f("identity") == "-1")
+				{
+					m.Remove();
+					join(f("memberid"), -1);
+				}
+				else
+					m["identity"] = int.Parse(f("identity"));
+				break;
+			case "guild/transferlead":
+				if ((m = find(member, f("newlead"))) == null)
+					return 1;
+				m.Remove();
+				g["lead"]["identity"] = 0;
+				member.Add(g["lead"].DeepClone());
+				m["identity"] = 3;
+				g["lead"] = m;
+				break;
+			case "guild/quit":
+				if ((m = find(member, me.uid.ToString())) != null)
+					m.Remove();
+				break;
+			case "guild/dissolve":
+				foreach (JToken x in member)
+					join((string)x["userid"], -1);
+				break;
+			}
+			g["membercount"] = member.Count;
 			return 0;
 		}
 
