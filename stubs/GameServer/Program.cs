@@ -48,7 +48,7 @@ namespace GameServer
 			{ "pvp/updatemagicschool", "profile -coin,skillpoint" },
 			{ "pvp/updatertpvp", "profile" },
 			{ "pvp/getladderdata", "profile" },
-			{ "pvp/refreshwarriorroad", "profile" },
+			{ "pvp/refreshwarriorroad", "profile warriorprogress=0" },
 			{ "pvp/buyladdercount", "profile" },
 			{ "pvp/requestwarriordata", "list" },
 			{ "pvp/queryladderreward", "object" },

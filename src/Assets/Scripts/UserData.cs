@@ -542,7 +542,7 @@ public class UserData
             UpdateData(UserData.UpdateType.AutoSlotList, ret.autoslotlist);
             UpdateData(UserData.UpdateType.TreasureTimeStamp, ret.treasuretimestamp);
             UpdateData(UserData.UpdateType.VIPRewards, ret.viprewards);
-            UpdateData(UserData.UpdateType.WarriorProgress, ret.warriorprogress);
+            UpdateData(UserData.UpdateType.WarriorProgress, ret.warriornpclist);
 
             UpdateDataByCharacterLevel();
 

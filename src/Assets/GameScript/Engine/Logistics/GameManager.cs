@@ -36,6 +36,7 @@ public class GameManager : MonoBehaviour
     public int stats_dietimes = 0;
     public int stats_rushtimes = 0;
     private GameObject startindicator = null;
+    private GameObject extratimepanel = null;
 
     public int rewardstar = 0;
 
@@ -915,7 +916,7 @@ public class GameManager : MonoBehaviour
     public void PayForExtraTime()
     {
         bInGame = false;
-        UIManager.instance.GetExtraTimePanel();
+        extratimepanel = UIManager.instance.GetExtraTimePanel();
     }
 
     public void ResumFromPayForExtraTime()
@@ -927,7 +928,7 @@ public class GameManager : MonoBehaviour
         timecountdown.transform.localPosition = countdownpos;
         timecountdown.GetComponent<EffectAnimationObject>().StartAnimation();
 
-        UIManager.instance.GetExtraTimePanel().SetActive(false);
+        extratimepanel.SetActive(false);
         UIManager.instance.SimulatedMousePanel.SetActive(false);
 
         DelayExecute.Perform(3.0f, () =>

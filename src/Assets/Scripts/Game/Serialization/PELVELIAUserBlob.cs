@@ -51,6 +51,7 @@ public class PELVELIAUserBlob
 
     //军团
     public int warriorprogress;
+    public string warriornpclist;
 
     //公会
     public int warriorcoin;
