@@ -50,7 +50,7 @@ namespace GameServer
 			{ "pvp/updatertpvp", "profile" },
 			{ "LoggerUploader.php", "list new:logs{logdir}" },
 			{ "pvp/getladderdata", "profile" },
-			{ "pvp/refreshwarriorroad", "profile" },
+			{ "pvp/refreshwarriorroad", "profile warriorprogress=0" },
 			{ "pvp/buyladdercount", "profile" },
 			{ "pvp/requestwarriordata", "list" },
 			{ "pvp/queryladderreward", "object" },
