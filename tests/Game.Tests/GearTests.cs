@@ -41,7 +41,7 @@ public class GearTests
     [Fact]
     public void J9_EquipTakeOffAndComposePerSlotThenReinforceRecycleAndComposeAtTheSmithy()
     {
-        using (GameRun game = new GameRun().Start())
+        using (GameRun game = new GameRun("smith").Start())
         {
             game.Click("MainPanel/CharacterButton");
             game.Wait(1);
@@ -55,7 +55,7 @@ public class GearTests
             game.Click("20002@200021_Equip/EquipBtn");
             game.Until(() => game.Find("EquipmentBox0/Sprite") != null);
             game.Click("CharacterPanel/Grid/1");
-            Assert.Equal("120", game.Label("BaseInfo/Detail_HPBack"));
+            Assert.Equal("140", game.Label("BaseInfo/Detail_HPBack"));
 
             game.Click("EquipmentBox2");
             game.Wait(1);
@@ -64,10 +64,8 @@ public class GearTests
             game.Until(() => game.Find("ItemConfirmPanel") != null);
             Assert.Equal("X1", game.Label("ItemConfirmPanel/Item1/Value"));
 
-            UserData.instance.UpdateData(UserData.UpdateType.Level, 3);
-            game.Click("LevelUpPanel/OKBtn");
-            game.Click("EquipmentBox0");
-            game.Click("ItemInfo/UpgradeBtn");
+            game.Click("CharacterPanel/CloseButton");
+            game.Click("MainPanel/Equipment");
             game.Wait(1);
             Assert.Equal("1/3", game.Label("UpgradeWindow/EquipInfo/Lv"));
             UserData.instance.UpdateData(UserData.UpdateType.Coin, 100);

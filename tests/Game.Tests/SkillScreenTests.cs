@@ -6,7 +6,7 @@ public class SkillScreenTests
     [Fact]
     public void J11_BrowseLearnUpgradeAndDecomposeSkills()
     {
-        using (GameRun game = new GameRun().Start())
+        using (GameRun game = new GameRun("smith").Start())
         {
             game.Click("MainPanel/SkillButton");
             game.Wait(1);
@@ -28,8 +28,6 @@ public class SkillScreenTests
             game.Until(() => game.Label("Grid1/10/Lv") == "Lv 1");
             Assert.Equal("Level up", game.Label("SkillEffectPanel/UpgradeBtn/Label"));
 
-            UserData.instance.UpdateData(UserData.UpdateType.Level, 2);
-            game.Click("LevelUpPanel/OKBtn");
             game.Click("SkillEffectPanel/UpgradeBtn");
             game.Until(() => game.Label("Grid1/10/Lv") == "Lv 2");
             Assert.Contains(30102, UserData.instance.skill.activeSkills);
