@@ -92,6 +92,23 @@ public static class Scenes
         for (int i = 0; i < 5; i++)
             Chunk("Levels/Benefits/Coins", "Coin", "Benefit", 0, new Vector3(100 + 20 * i, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
         Chunk("Levels/Benefits/Coins", "SpeedRuby", "Benefit", 0, new Vector3(60, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
+        // level 1-7's chunks: a floor with a trap, a skeleton and a mushroom (terrainlist "Hazards"), an amethyst and an immune ball (benefitlist "Gems")
+        float y = UnitLogic.yOriginPos;
+        Chunk("Levels/Terrains/Hazards", "floor", "Untagged", LayerMask.NameToLayer("Terrain"), new Vector3(0, y - 5, -100), new Vector3(400, 10, 400));
+        Chunk("Levels/Terrains/Hazards", "ReduceHP", "Negatives", 0, new Vector3(-150, y + 3, -100), new Vector3(2, 6, 400));
+        GameObject skeleton = Chunk("Levels/Terrains/Hazards", "MonsterSkeleton", "Negatives", 0, new Vector3(-50, y + 3, -100), new Vector3(4, 6, 400));
+        new GameObject("skeleton").transform.parent = skeleton.transform;
+        skeleton.AddComponent<MonsterSkeleton>();
+        GameObject mushroom = Chunk("Levels/Terrains/Hazards", "ElasticityMushroom", "SpecialTerrain", LayerMask.NameToLayer("Terrain"), new Vector3(50, y - 4, -100), new Vector3(20, 10, 400));
+        foreach (string part in new[] { "mushroom_idle", "mushroom_hit1", "mushroom_hit2", "mushroom_hit3" })
+        {
+            GameObject go = new GameObject(part);
+            go.transform.parent = mushroom.transform;
+            go.AddComponent<EffectAnimationObject>();
+        }
+        mushroom.AddComponent<TerrainMushroom>();
+        Chunk("Levels/Benefits/Gems", "Amethyste", "Benefit", 0, new Vector3(150, y + 6, -100), new Vector3(2, 2, 400));
+        Chunk("Levels/Benefits/Gems", "ImmuneBall", "Benefit", 0, new Vector3(190, y + 6, -100), new Vector3(2, 2, 400));
         // the tutorial: the runner's skill alert and shield label, the HUD parts and panels its steps show
         EngineHost.RegisterPrefab("FTUELogic", p =>
         {
@@ -148,7 +165,7 @@ public static class Scenes
     }
 
     // a part of the level's chunks (Data/Level terrainlist "Ground", benefitlist "Coins"): the floor, the coins, a ruby
-    static void Chunk(string prefab, string name, string tag, int layer, Vector3 position, Vector3 size)
+    static GameObject Chunk(string prefab, string name, string tag, int layer, Vector3 position, Vector3 size)
     {
         GameObject part = new GameObject(name);
         part.tag = tag;
@@ -156,6 +173,7 @@ public static class Scenes
         part.transform.parent = ((GameObject)Resources.Load(prefab)).transform;
         part.transform.localPosition = position;
         part.AddComponent<BoxCollider>().size = size;
+        return part;
     }
 
     static GameObject UIRoot(string name)
