@@ -92,10 +92,13 @@ public static class Scenes
         for (int i = 0; i < 5; i++)
             Chunk("Levels/Benefits/Coins", "Coin", "Benefit", 0, new Vector3(100 + 20 * i, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
         Chunk("Levels/Benefits/Coins", "SpeedRuby", "Benefit", 0, new Vector3(60, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
-        // level 1-7's chunks: a floor with a trap, a skeleton and a mushroom (terrainlist "Hazards"), an amethyst and an immune ball (benefitlist "Gems")
+        // level 1-7's chunks: a floor with a trap, a crow, a skeleton and a mushroom (terrainlist "Hazards"), an amethyst and an immune ball (benefitlist "Gems")
         float y = UnitLogic.yOriginPos;
         Chunk("Levels/Terrains/Hazards", "floor", "Untagged", LayerMask.NameToLayer("Terrain"), new Vector3(0, y - 5, -100), new Vector3(400, 10, 400));
         Chunk("Levels/Terrains/Hazards", "ReduceHP", "Negatives", 0, new Vector3(-150, y + 3, -100), new Vector3(2, 6, 400));
+        Obstacle crow = Chunk("Levels/Terrains/Hazards", "Crow", "Obstacles", 0, new Vector3(-100, y + 3, -100), new Vector3(2, 6, 400)).AddComponent<Obstacle>();
+        crow.type = Obstacle.ObstalceType.Crow;
+        crow.value1 = 15;
         GameObject skeleton = Chunk("Levels/Terrains/Hazards", "MonsterSkeleton", "Negatives", 0, new Vector3(-50, y + 3, -100), new Vector3(4, 6, 400));
         new GameObject("skeleton").transform.parent = skeleton.transform;
         skeleton.AddComponent<MonsterSkeleton>();

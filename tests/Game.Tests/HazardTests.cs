@@ -3,7 +3,7 @@ using Xunit;
 
 public class HazardTests
 {
-    // level 1-7 (open to the "hazard" account) raced from the world map; each 400 m chunk: a trap at -150, a skeleton
+    // level 1-7 (open to the "hazard" account) raced from the world map; each 400 m chunk: a trap at -150, a crow at -100, a skeleton
     // at -50, a mushroom at +50 (Levels/Terrains/Hazards), an amethyst at +150 and an immune ball at +190 (Levels/Benefits/Gems)
     static PlayerLogic EnterRace(GameRun game)
     {
@@ -40,11 +40,13 @@ public class HazardTests
             float hp = player.HP();
             Transform first = Chunk("Terrains", 1);
 
-            RunTo(game, player, 300);
+            RunTo(game, player, 280);
             Assert.Equal(hp - 20, player.HP());
             Assert.False(first.Find("ReduceHP").gameObject.activeSelf);
+            RunTo(game, player, 320);
+            Assert.Equal(hp - 20 - 15, player.HP());
             RunTo(game, player, 400);
-            Assert.Equal(hp - 20 - 30, player.HP());
+            Assert.Equal(hp - 20 - 15 - 30, player.HP());
 
             RunTo(game, player, 441);
             Assert.NotNull(player.HasState(UnitStateFactory.UnitStateID.ElasticJump));
@@ -56,15 +58,16 @@ public class HazardTests
             Assert.Equal(1, GameManager.instance.Skillpoints());
             Assert.NotNull(player.HasState(UnitStateFactory.UnitStateID.ImmuneBall));
             RunTo(game, player, 660);
-            Assert.Equal(hp - 50, player.HP());
+            Assert.Equal(hp - 65, player.HP());
             Assert.Null(player.HasState(UnitStateFactory.UnitStateID.ImmuneBall));
 
-            int coins = GameManager.instance.Coins();
             RunTo(game, player, 730);
+            hp = player.HP();
+            int coins = GameManager.instance.Coins();
             NGUIHost.Press(game.Find("jumpsprite"), true);
             NGUIHost.Press(game.Find("jumpsprite"), false);
             RunTo(game, player, 760);
-            Assert.Equal(hp - 50, player.HP());
+            Assert.Equal(hp, player.HP());
             Assert.Equal(coins + 10, GameManager.instance.Coins());
 
             // 2000 m behind the runner the first chunk goes 4800 m ahead, its parts shown again one by one
