@@ -92,7 +92,7 @@ public static class Scenes
         for (int i = 0; i < 5; i++)
             Chunk("Levels/Benefits/Coins", "Coin", "Benefit", 0, new Vector3(100 + 20 * i, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
         Chunk("Levels/Benefits/Coins", "SpeedRuby", "Benefit", 0, new Vector3(60, UnitLogic.yOriginPos + 6, -100), new Vector3(2, 2, 400));
-        // level 1-7's chunks: a floor with a trap, a crow, a skeleton and a mushroom (terrainlist "Hazards"), an amethyst and an immune ball (benefitlist "Gems")
+        // level 1-7's chunks: a floor with a trap, a crow, a skeleton, a mushroom and quicksand (terrainlist "Hazards"), an amethyst and an immune ball (benefitlist "Gems")
         float y = UnitLogic.yOriginPos;
         Chunk("Levels/Terrains/Hazards", "floor", "Untagged", LayerMask.NameToLayer("Terrain"), new Vector3(0, y - 5, -100), new Vector3(400, 10, 400));
         Chunk("Levels/Terrains/Hazards", "ReduceHP", "Negatives", 0, new Vector3(-150, y + 3, -100), new Vector3(2, 6, 400));
@@ -110,6 +110,7 @@ public static class Scenes
             go.AddComponent<EffectAnimationObject>();
         }
         mushroom.AddComponent<TerrainMushroom>();
+        Chunk("Levels/Terrains/Hazards", "SinkDesert", "SpecialTerrain", LayerMask.NameToLayer("Terrain"), new Vector3(120, y - 4.5f, -100), new Vector3(6, 10, 400)).AddComponent<TerrainSinkDesert>();
         Chunk("Levels/Benefits/Gems", "Amethyste", "Benefit", 0, new Vector3(150, y + 6, -100), new Vector3(2, 2, 400));
         Chunk("Levels/Benefits/Gems", "ImmuneBall", "Benefit", 0, new Vector3(190, y + 6, -100), new Vector3(2, 2, 400));
         // the tutorial: the runner's skill alert and shield label, the HUD parts and panels its steps show

@@ -54,6 +54,9 @@ public class HazardTests
             Assert.True(first.Find("ElasticityMushroom/mushroom_hit1").gameObject.activeSelf);
             game.Until(() => player.HasState(UnitStateFactory.UnitStateID.ElasticJump) == null);
 
+            float speed = player.originspeedvalue;
+            RunTo(game, player, 521);
+            Assert.True(player.originspeedvalue < speed);
             RunTo(game, player, 600);
             Assert.Equal(1, GameManager.instance.Skillpoints());
             Assert.NotNull(player.HasState(UnitStateFactory.UnitStateID.ImmuneBall));
@@ -77,6 +80,22 @@ public class HazardTests
             Assert.Equal(5200, first.position.x);
             Assert.Equal(5200, Chunk("Obstacles", 1).position.x);
             Assert.True(first.Find("ReduceHP").gameObject.activeSelf);
+        }
+    }
+
+    // the race's speed grows every 25 s (autoIncreaseSpeed): a quicksand tile gives back what it took, not the start speed
+    [Fact]
+    public void J23_QuicksandKeepsTheSpeedTheRunnerGained()
+    {
+        using (GameRun game = new GameRun("hazard").Start())
+        {
+            PlayerLogic player = EnterRace(game);
+            float speed = player.originspeedvalue;
+            RunTo(game, player, 1300);
+            float gained = player.originspeedvalue;
+            Assert.True(gained > speed);
+            RunTo(game, player, 1340);
+            Assert.Equal(gained, player.originspeedvalue);
         }
     }
 }

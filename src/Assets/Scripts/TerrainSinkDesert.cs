@@ -7,15 +7,6 @@ public class TerrainSinkDesert : TerrainSinkPedal
     
     Dictionary<UnitLogic, float> originspeedvalues = new Dictionary<UnitLogic, float>();
 
-    public override void Start()
-    {
-        base.Start();
-        foreach (UnitLogic unit in units)
-        {
-            originspeedvalues.Add(unit, unit.originspeedvalue);
-        }
-    }
-
     protected override void LateUpdate()
     {
         if (!GameManager.instance.IsPlaying())
@@ -32,13 +23,16 @@ public class TerrainSinkDesert : TerrainSinkPedal
         {
             if (unit.currentSpecialTerrain == this.gameObject)
             {
-                unit.originspeedvalue = Mathf.Max(unit.originspeedvalue - speeddown * Time.deltaTime, 0);
+                float taken = Mathf.Min(speeddown * Time.deltaTime, unit.originspeedvalue);
+                originspeedvalues[unit] = (originspeedvalues.ContainsKey(unit) ? originspeedvalues[unit] : 0) + taken;
+                unit.originspeedvalue -= taken;
                 unit.CalOriginSpeedX();
                 unit.CalSpeedX();
             }
-            else if (unit.currentSpecialTerrain == null)
+            else if (unit.currentSpecialTerrain == null && originspeedvalues.ContainsKey(unit))
             {
-                unit.originspeedvalue = originspeedvalues[unit];
+                unit.originspeedvalue += originspeedvalues[unit];
+                originspeedvalues.Remove(unit);
                 unit.CalOriginSpeedX();
                 unit.CalSpeedX();
             }
