@@ -107,6 +107,7 @@ public static class Scenes
         {
             GameObject go = new GameObject(part);
             go.transform.parent = mushroom.transform;
+            go.AddComponent<MeshRenderer>();
             go.AddComponent<EffectAnimationObject>();
         }
         mushroom.AddComponent<TerrainMushroom>();
