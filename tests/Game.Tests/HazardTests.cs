@@ -4,7 +4,7 @@ using Xunit;
 public class HazardTests
 {
     // level 1-7 (open to the "hazard" account) raced from the world map; each 400 m chunk: a trap at -150, a crow at -100, a skeleton
-    // at -50, a mushroom at +50 (Levels/Terrains/Hazards), an amethyst at +150 and an immune ball at +190 (Levels/Benefits/Gems)
+    // at -50, a mushroom at +50, quicksand at +120 (Levels/Terrains/Hazards), an amethyst at +150 and an immune ball at +190 (Levels/Benefits/Gems)
     static PlayerLogic EnterRace(GameRun game)
     {
         game.Click("MainPanel/LevelSelectButton");
