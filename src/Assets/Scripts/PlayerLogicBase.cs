@@ -120,7 +120,7 @@ public class PlayerLogicBase : UnitLogic
 		SkillBase skill = skilllist [index];
 		skill.PvP_Fire ();
 
-		if (curAni == UnitLogic.AnimationType.Run) {
+		if (curAni == UnitLogic.AnimationType.Idle) {
 			this.PlayAnimation (UnitLogic.AnimationType.Attack);
 		} else if (curAni == UnitLogic.AnimationType.Fly) {
 			this.PlayAnimation (AnimationType.FlyAttack);
