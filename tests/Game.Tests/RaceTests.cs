@@ -171,4 +171,30 @@ public class RaceTests
             Assert.NotNull(GameManager.instance.GetLevelConfig());
         }
     }
+
+    [Fact]
+    public void J22_ThePassiveTabListsTheLearnedPassivesToTakeOutAndIn()
+    {
+        using (GameRun game = new GameRun("caster").Start())
+        {
+            OpenLoadout(game);
+            Assert.Null(game.Find("passiveskillgrid"));
+            game.Click("LevelSelectSkillPanel/PassiveTab");
+            Assert.Null(game.Find("activeskillgrid"));
+            Assert.Equal("Double Gold", game.Label("passiveskillgrid/103/Label"));
+            Assert.Equal("Static Field", game.Label("passiveskillgrid/104/Label"));
+            Assert.Equal("2", game.Label("LevelSelectSkillPanel/MaxPassive"));
+            game.Click("passiveskillgrid/103/Icon_Right103");
+            game.Click("passiveskillgrid/104/Icon_Right104");
+            Assert.Null(game.Find("passiveskillgrid/103/Icon_Right103"));
+            game.Click("passiveskillgrid/104");
+            Assert.NotNull(game.Find("passiveskillgrid/104/Icon_Right104"));
+
+            game.Click("LevelSelectSkillPanel/ActiveTab");
+            Assert.Null(game.Find("passiveskillgrid"));
+            ChooseSkill(game);
+            game.Click("LevelSelectSkillPanel/StartButton");
+            Assert.Equal(new[] { 104 }, UserData.instance.passiveskill);
+        }
+    }
 }

@@ -68,6 +68,8 @@ public class LevelSelectSkillPanel : SkillActiveHandler
 		startgo = GameObjectVisitor.FindChild(gameObject, "StartButton");
 		UIEventListener.Get(startgo).onClick = OnClickStartButton;
 		UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "AutoButton")).onClick = OnClickAutoButton;
+		UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "ActiveTab")).onClick = OnClickActiveTab;
+		UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "PassiveTab")).onClick = OnClickPassiveTab;
 		SetStartButtonState(false);
 
 		runnervalue = GameObjectVisitor.FindChild(gameObject, "RunnerValue").GetComponent<UILabel>();
