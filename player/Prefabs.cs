@@ -111,6 +111,8 @@ public static class Prefabs
         {
             Tab(p, "Tab1", 22, null, null, null);
             Tab(p, "Tab2", 22, null, null, null);
+            Tab(p, "Tab3", 22, null, null, null);
+            Tab(p, "Tab4", 22, null, null, null);
         });
         EngineHost.RegisterPrefab("UI/GuildPanel", p =>
         {

@@ -359,6 +359,14 @@ public class SocialTests
 
             game.Click("RankingPanel/Tab2");
             game.Until(() => game.Find("RankingItem0/UnitLabel") != null);
+            game.Click("RankingPanel/Tab3");
+            game.Until(() => game.Find("RankingItem0/UnitLabel") == null);
+            // a PvP row's card is the answer to rtpvpuserinfo (by region and coreID), not a look-up by name
+            game.Click("RankingPanel/RankingItem1");
+            game.Until(() => game.Find("LeaderBoardUserInfoPanel") != null);
+            Assert.Equal("Pelvelia", game.Label("LeaderBoardUserInfoPanel/namelabel"));
+            game.Wait(0.1f);
+            game.Click("LeaderBoardUserInfoPanel/Closebutton");
             game.Click("RankingPanel/CloseBtn");
             Assert.NotNull(game.Find("MainPanel"));
         }

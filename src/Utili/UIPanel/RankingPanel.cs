@@ -35,6 +35,8 @@ public class RankingPanel : MonoBehaviour {
         UIEventListener.Get(tab1).onClick = OnTab1Click;
 		tab2 = GameObjectVisitor.FindChild(gameObject, "Tab2");
 		UIEventListener.Get(tab2).onClick = OnTab2Click;
+		UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "Tab3")).onClick = OnTab3Click;
+		UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "Tab4")).onClick = OnTab4Click;
 	    grid = GameObjectVisitor.FindChild(gameObject,"Grid").GetComponent<UIGrid>();
 		
 		togglelist = gameObject.GetComponentsInChildren<UIToggle>();
