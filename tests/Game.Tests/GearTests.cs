@@ -92,6 +92,14 @@ public class GearTests
             game.Click("Btn_ConfirmExchange");
             game.Until(() => game.Find("ItemConfirmPanel") != null);
             Assert.Equal("X1", game.Label("ItemConfirmPanel/Item1/Value"));
+
+            // fast equip keeps the better sword on and fills the empty head slot
+            game.Click("SmithyPanel/CloseButton");
+            game.Click("MainPanel/CharacterButton");
+            game.Wait(1);
+            game.Click("CharacterPanel/FastEquipButton");
+            game.Until(() => game.Find("EquipmentBox1/Sprite") != null);
+            Assert.Equal(new[] { 200022, 201022 }, UserData.instance.equipment.items);
         }
     }
 

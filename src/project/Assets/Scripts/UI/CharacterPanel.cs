@@ -57,6 +57,7 @@ public class CharacterPanel : BasePanel
 		UIEventListener.Get (GameObjectVisitor.FindChild (iteminfo, "ChangeBtn")).onClick = OnClickChangeButton;
 		UIEventListener.Get (GameObjectVisitor.FindChild (iteminfo, "UpgradeBtn")).onClick = OnClickUpgradeButton;
 		UIEventListener.Get (GameObjectVisitor.FindChild (iteminfo, "TakeOffBtn")).onClick = OnClickTakeOffButton;
+		UIEventListener.Get (GameObjectVisitor.FindChild (gameObject, "FastEquipButton")).onClick = OnClickFastEquipButton;
 		UIEventListener.Get (characterTexture).onClick = OnClickCharacterButton;
 		UIEventListener.Get (GameObjectVisitor.FindChild (gameObject, "GetCharacterButton")).onClick = OnClickUpgradeCharacterButton;
 		UIEventListener.Get (GameObjectVisitor.FindChild (gameObject, "BuyCharacterButton")).onClick = OnClickBuyCharacterButton;
