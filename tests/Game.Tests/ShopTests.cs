@@ -130,6 +130,9 @@ public class ShopTests
             Assert.Equal("Fireball Shard", game.Label("ConfirmExchangePanel/Name"));
             game.Click("ConfirmExchangePanel/ConfirmBuyBtn");
             game.Until(() => game.Find("IndicatorPanel") == null && game.Find("ShopSkillRecycle/4@20651") != null);
+            game.Click("ShopSkillRecycle/Gold");
+            game.Until(() => game.Find("ShopSkillRecycle/2@20291") == null && game.Find("ShopSkillRecycle/4@20651") != null);
+            Assert.Null(game.Find("ShopSkillRecycle/3@20761"));
 
             game.Click("ShopPanel/TabTreasure");
             Assert.Null(game.Find("ShopSkillRecycle"));

@@ -29,6 +29,7 @@ public class ShopSkillRecycle : MonoBehaviour
         UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "Green")).onClick = OnClickGreen;
         UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "Blue")).onClick = OnClickBlue;
         UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "Purple")).onClick = OnClickPurple;
+        UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "Gold")).onClick = OnClickGold;
         UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "Btn_GetSoulStone")).onClick = OnClickGotoSkillRecycle;
         scrollView = GameObjectVisitor.FindChild(gameObject, "ScrollView");
         DateTime now = DateTime.Now;
