@@ -95,4 +95,32 @@ public class WorldMapTests
             Assert.Null(game.Find("PurchasePanel"));
         }
     }
+
+    [Fact]
+    public void J20_TheSwitchShowsTheHardMapWhoseLevelIsRacedToItsResult()
+    {
+        using (GameRun game = new GameRun("hard").Start())
+        {
+            game.Click("MainPanel/LevelSelectButton");
+            Assert.Equal("unlock_normal", game.Find("LevelItem2").GetComponent<UISprite>().spriteName);
+            game.Click("LevelSelectPanel/LevelSwitch");
+            Assert.Equal("unlock_hard", game.Find("LevelItem2").GetComponent<UISprite>().spriteName);
+            Assert.NotNull(game.Find("LevelItem3/Lock"));
+            game.Click("LevelItem2");
+            Assert.Equal("[FFFF00]3[-][FFFFFF]/3[-]", game.Label("LevelSelectInfoPanel/LevelLimit"));
+
+            game.Click("LevelSelectInfoPanel/EnterButton");
+            game.Click("activeskillgrid/9");
+            game.Click("LevelSelectSkillPanel/StartButton");
+            game.Until(() => game.Find("LoadingRoot/continuebtn") != null);
+            game.Wait(0.5f);
+            game.Click("LoadingRoot/continuebtn");
+            NGUIHost.Press(game.Find("StartTippanel(Clone)"), true);
+            Assert.Equal(501, UserData.instance.GetPVELevelID());
+            Assert.Equal(4, GameManager.instance.GetAllPlayers().Count);
+            game.Until(() => game.Find("GameOverSuccessPanel(Clone)") != null, 60);
+            game.Wait(0.1f);
+            Assert.Equal("+300", game.Label("GameOverSuccessPanel(Clone)/coinvalue"));
+        }
+    }
 }

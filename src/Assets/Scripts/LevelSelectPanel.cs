@@ -37,6 +37,8 @@ public class LevelSelectPanel : BasePanel
         
         UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "TreasureBox3")).onClick=OnClickTreasureBoxButton;
         
+        UIEventListener.Get(GameObjectVisitor.FindChild(gameObject, "LevelSwitch")).onClick = OnClickSwitchLevel;
+        
         arrow=GameObjectVisitor.FindChild(gameObject,"Arrow");
 		
 		effect=GameObjectVisitor.FindChild(gameObject,"Effect");
