@@ -113,6 +113,28 @@ public class SkillRaceTests
         }
     }
 
+    // the "wizard" account (level 20, every skill learned): the loadout opens five slots, takes a skill in each,
+    // refuses a sixth and starts the race with the five
+    [Fact]
+    public void J25_TheLoadoutTakesASkillInEachSlotItsLevelOpensAndNoMore()
+    {
+        using (GameRun game = new GameRun("wizard").Start())
+        {
+            game.Click("MainPanel/LevelSelectButton");
+            game.Click("LevelItem2");
+            game.Click("LevelSelectInfoPanel/EnterButton");
+            Assert.NotNull(game.Find("SkillSelected/Slot5/btn_select"));
+            int[] chosen = { 9, 10, 3, 4, 5 };
+            foreach (int id in chosen)
+                game.Click("activeskillgrid/" + id);
+            game.Click("activeskillgrid/8");
+            Assert.Equal("All skill slots are taken.", game.Label("NoticePanel/Label"));
+            game.Click("LevelSelectSkillPanel/StartButton");
+            game.Until(() => game.Find("LoadingRoot") != null);
+            Assert.Equal(chosen, UserData.instance.initiativeskill);
+        }
+    }
+
     [Fact]
     public void SkillFactoryMakesEverySkillWithAClassAndEachActiveOneHitsAndShowsItsState()
     {
