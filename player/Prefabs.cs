@@ -57,7 +57,7 @@ public static class Prefabs
             foreach (string grid in new[] { "activeskillgrid", "passiveskillgrid" })
                 Grid(Child(p, "scrollview")).name = grid;
             for (int i = 1; i <= 5; i++)
-                Child(Child(Child(p, "SkillSelected"), "Slot" + i), "SelSkill" + i);
+                Child(Child(Child(Child(p, "SkillSelected"), "Slot" + i), "SelSkill" + i), "Skill_Number").GetComponent<UISprite>().spriteName = "Skill_Number_" + i;
         });
         EngineHost.RegisterPrefab("UI/LevelSelectSkillItem", p =>
         {

@@ -53,6 +53,14 @@ public class RaceTests
             game.Click("LevelSelectSkillPanel/StartButton");
             Assert.Equal("Choose your skills first.", game.Label("NoticePanel/Label"));
             Assert.NotNull(game.Find("LevelSelectSkillPanel"));
+            // taken out by its tick, then by a tap on its slot: the slot is free again each time
+            ChooseSkill(game);
+            game.Click("Icon_Right9");
+            Assert.NotNull(game.Find("SkillSelected/SelSkill1"));
+            ChooseSkill(game);
+            NGUIHost.Press(game.Find("SkillSelected/9"), true);
+            NGUIHost.Press(game.Find("SkillSelected/9"), false);
+            Assert.NotNull(game.Find("SkillSelected/SelSkill1"));
             ChooseSkill(game);
             game.Click("LevelSelectSkillPanel/StartButton");
             game.Until(() => game.Find("LoadingRoot") != null);
