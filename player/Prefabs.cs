@@ -121,6 +121,11 @@ public static class Prefabs
             Window(p, "NotInGuild", typeof(GuildPanelNotInGuild));
         });
         EngineHost.RegisterPrefab("UI/GuildApplyItem", p => p.AddComponent<UIToggle>());
+        EngineHost.RegisterPrefab("UI/CreateRoomPanel", p =>
+        {
+            for (int i = 1; i <= 3; i++)
+                Tab(p, "Level" + i, 31, null, null, null);
+        });
         EngineHost.RegisterPrefab("UI/GuildNoticeResetPanel", p =>
         {
             GameObject input = Child(p, "Input");

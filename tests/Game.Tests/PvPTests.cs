@@ -185,12 +185,14 @@ public class PvPTests
             game.Until(() => game.Find("PVPRoomPanel/Btn_CreateRoom") != null);
             game.Click("PVPRoomPanel/Btn_CreateRoom");
             Assert.Equal("Create a room", game.Label("CreateRoomPanel/Title"));
+            game.Click("CreateRoomPanel/Level3");
             game.Click("Btn_ConfirmCreateRoom");
             game.Until(() => game.Label("PVPRoomInfoPanel/RoomID") == "1");
             Assert.Equal("Runner's room", game.Label("PVPRoomInfoPanel/Name_room"));
 
             rival.Send(new JoinRoomFunc { roomId = 1, password = string.Empty });
             Assert.Equal(1, rival.Hear<JoinRoomFunc>().playerIndex);
+            Assert.Equal(RoomGameLevel.RGL_HARD, rival.Hear<RoomProfileUpdateNotification>().roomDescriptor.profile.level);
             game.Until(() => game.Label("Player2/Name") == "Swift");
             Assert.False(game.Find("Player1/BeReadyBtn").GetComponent<UIButton>().isEnabled);
             rival.Send(new PlayerPrepareFunc { ready = true });
