@@ -154,10 +154,12 @@ public static class Scenes
         return go;
     }
 
-    // the HUD: UIHandler, its buttons as the code names them, five skill buttons, four head icons
+    // the HUD: UIHandler, its buttons as the code names them, five skill buttons, four head icons; saved hidden, shown
+    // by UIManager.StartGame when the level is loaded (never in the tutorial, whose HUD is FTUEUI's)
     static void Hud(string prefab)
     {
         GameObject hud = (GameObject)Resources.Load(prefab);
+        hud.SetActive(false);
         UIHandler handler = hud.AddComponent<UIHandler>();
         handler.speedup = hud.transform.Find("SpeedUp").gameObject;
         handler.auto = hud.transform.Find("AutoButton").gameObject;
