@@ -57,7 +57,7 @@ public static class Prefabs
             foreach (string grid in new[] { "activeskillgrid", "passiveskillgrid" })
                 Grid(Child(p, "scrollview")).name = grid;
             for (int i = 1; i <= 5; i++)
-                Child(Child(Child(p, "SkillSelected"), "Slot" + i), "SelSkill" + i);
+                Child(Child(Child(Child(p, "SkillSelected"), "Slot" + i), "SelSkill" + i), "Skill_Number").GetComponent<UISprite>().spriteName = "Skill_Number_" + i;
         });
         EngineHost.RegisterPrefab("UI/LevelSelectSkillItem", p =>
         {
@@ -123,6 +123,11 @@ public static class Prefabs
             Window(p, "NotInGuild", typeof(GuildPanelNotInGuild));
         });
         EngineHost.RegisterPrefab("UI/GuildApplyItem", p => p.AddComponent<UIToggle>());
+        EngineHost.RegisterPrefab("UI/CreateRoomPanel", p =>
+        {
+            for (int i = 1; i <= 3; i++)
+                Tab(p, "Level" + i, 31, null, null, null);
+        });
         EngineHost.RegisterPrefab("UI/GuildNoticeResetPanel", p =>
         {
             GameObject input = Child(p, "Input");
