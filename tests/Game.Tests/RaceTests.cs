@@ -12,7 +12,7 @@ public class RaceTests
     }
 
     // the Loading scene's Continue button once the race scene is in, then the start tip: the race is on
-    static void StartRace(GameRun game)
+    internal static void StartRace(GameRun game)
     {
         game.Until(() => game.Find("LoadingRoot/continuebtn") != null);
         game.Wait(0.5f);

@@ -112,10 +112,7 @@ public class WorldMapTests
             game.Click("LevelSelectInfoPanel/EnterButton");
             game.Click("activeskillgrid/9");
             game.Click("LevelSelectSkillPanel/StartButton");
-            game.Until(() => game.Find("LoadingRoot/continuebtn") != null);
-            game.Wait(0.5f);
-            game.Click("LoadingRoot/continuebtn");
-            NGUIHost.Press(game.Find("StartTippanel(Clone)"), true);
+            RaceTests.StartRace(game);
             Assert.Equal(501, UserData.instance.GetPVELevelID());
             Assert.Equal(4, GameManager.instance.GetAllPlayers().Count);
             game.Until(() => game.Find("GameOverSuccessPanel(Clone)") != null, 60);
