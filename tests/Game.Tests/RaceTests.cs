@@ -4,7 +4,7 @@ using Xunit;
 public class RaceTests
 {
     // the world map, level 1-2 (1-1 is the tutorial's), its info panel's Enter button: the loadout
-    static void OpenLoadout(GameRun game)
+    internal static void OpenLoadout(GameRun game)
     {
         game.Click("MainPanel/LevelSelectButton");
         game.Click("LevelItem2");

@@ -120,9 +120,7 @@ public class SkillRaceTests
     {
         using (GameRun game = new GameRun("wizard").Start())
         {
-            game.Click("MainPanel/LevelSelectButton");
-            game.Click("LevelItem2");
-            game.Click("LevelSelectInfoPanel/EnterButton");
+            RaceTests.OpenLoadout(game);
             Assert.NotNull(game.Find("SkillSelected/Slot5/btn_select"));
             int[] chosen = { 9, 10, 3, 4, 5 };
             foreach (int id in chosen)
