@@ -118,6 +118,9 @@ public static class Prefabs
         {
             GameObject inguild = Window(p, "InGuild", typeof(GuildPanelInGuild));
             Child(inguild, "InfoGroup/MemberPanel/ManageBack");
+            // the member grids skip the rows the panel hides (NGUI's default)
+            foreach (string list in new[] { "GuildMemberList", "InfoGroup/MemberPanel" })
+                Child(inguild, list + "/ScrollView/Grid").AddComponent<UIGrid>().hideInactive = true;
             Tab(inguild, "TabGroup/TabGuild", 23, null, null, null);
             Tab(inguild, "TabGroup/TabGuildInfo", 23, null, null, null);
             Window(p, "NotInGuild", typeof(GuildPanelNotInGuild));

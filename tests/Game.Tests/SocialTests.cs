@@ -285,6 +285,8 @@ public class SocialTests
 
             Device elder = new Device(game.server, "elder");
             Assert.Equal(301, (int)elder.Post("guild/join", "id", id)["status"]);
+            Device shopper = new Device(game.server, "shopper");
+            shopper.Post("guild/join", "id", id);
             game.Click("GuildPanel/CloseButton");
             game.Click("MainPanel/Guild");
             game.Until(() =>
@@ -294,11 +296,20 @@ public class SocialTests
             });
             Assert.Equal("Elder", game.Label("ApplyPanel/" + elder.uid + "/Name"));
             game.Click("ApplyPanel/" + elder.uid);
+            game.Click("ApplyPanel/" + shopper.uid);
             game.Click("ApplyPanel/PassAllBtn");
             game.Until(() => game.Label("GuildMemberList/" + elder.uid + "/Name") == "Elder");
             Assert.Null(game.Find("ApplyPanel/" + elder.uid));
 
+            // the level 20 member, listed above the elder, is removed: the elder takes its place
             game.Click("InfoGroup/TabMember");
+            Vector3 second = game.Find("MemberPanel/" + shopper.uid).transform.localPosition;
+            game.Click("MemberPanel/" + shopper.uid);
+            game.Click("ManageBack/Btn_remove");
+            game.Click("NoticePanel/OKBtn");
+            game.Until(() => game.Find("MemberPanel/" + shopper.uid) == null);
+            game.Wait(0.1f);
+            Assert.Equal(second, game.Find("MemberPanel/" + elder.uid).transform.localPosition);
             game.Click("MemberPanel/" + elder.uid);
             game.Click("ManageBack/Btn_assign");
             game.Click("ManageBack/Btn_elite");

@@ -108,6 +108,11 @@ public class WorldMapTests
             Assert.NotNull(game.Find("LevelItem3/Lock"));
             game.Click("LevelItem2");
             Assert.Equal("[FFFF00]3[-][FFFFFF]/3[-]", game.Label("LevelSelectInfoPanel/LevelLimit"));
+            // back on the map, the story of the hard level the player stands at (not of the normal progress)
+            game.Click("LevelSelectInfoPanel/BackButton");
+            Assert.Equal("Hard levels: the same roads, faster rivals.", game.Label("ConversationPanel/Content"));
+            game.Click("ConversationPanel/Shadow");
+            game.Click("LevelItem2");
 
             game.Click("LevelSelectInfoPanel/EnterButton");
             game.Click("activeskillgrid/9");

@@ -97,7 +97,7 @@ public class LevelSelectPanel : BasePanel
         }
         else
         {
-            MainUIManager.instance.ShowStory("levelhard" + (UserData.instance.levelprogress.Length + 1));
+            MainUIManager.instance.ShowStory("levelhard" + (UserData.instance.levelprogresshard.Length + 1));
         }
 		Refresh();
     
