@@ -120,7 +120,7 @@ public static class Prefabs
             Child(inguild, "InfoGroup/MemberPanel/ManageBack");
             // the member grids skip the rows the panel hides (NGUI's default)
             foreach (string list in new[] { "GuildMemberList", "InfoGroup/MemberPanel" })
-                Child(inguild, list + "/ScrollView/Grid").AddComponent<UIGrid>().hideInactive = true;
+                Grid(Child(inguild, list + "/ScrollView")).GetComponent<UIGrid>().hideInactive = true;
             Tab(inguild, "TabGroup/TabGuild", 23, null, null, null);
             Tab(inguild, "TabGroup/TabGuildInfo", 23, null, null, null);
             Window(p, "NotInGuild", typeof(GuildPanelNotInGuild));
