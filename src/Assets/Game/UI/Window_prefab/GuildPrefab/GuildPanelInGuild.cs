@@ -263,6 +263,8 @@ public class GuildPanelInGuild : MonoBehaviour
         if (index < grid.transform.childCount)
         {
             itemGO = grid.transform.GetChild(index).gameObject;
+            itemGO.GetComponent<UIToggle>().value = false;
+            itemGO.GetComponent<UISprite>().spriteName = "back_itemCommon";
         }
         else
         {
