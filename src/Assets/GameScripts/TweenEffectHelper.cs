@@ -164,6 +164,8 @@ public class TweenEffectHelper{
         }
         killbuff.SetActive(true);
         TweenAlpha alphaTween = GameObjectVisitor.FindChild(killbuff,"kill").GetComponent<TweenAlpha>();
+        alphaTween.ResetToBeginning();
+        alphaTween.PlayForward();
         EventDelegate finishedDelegate = new EventDelegate(delegate()
         {
             killbuff.SetActive(false);
