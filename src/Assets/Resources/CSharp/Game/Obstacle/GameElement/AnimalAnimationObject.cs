@@ -83,7 +83,7 @@ public class AnimalAnimationObject : LWFObject
 			s = AniType.Run;
 			break;
 		}
-		if (curani == s)
+		if (curani == s && curstart >= 0)
 			return;
 		curani = s;
 		curstart = anidict[curani].start;
