@@ -13,11 +13,11 @@ public class UnitStateSpeedbuffSlowDown : UnitStateBase
         {
             if (v.HasState(UnitStateFactory.UnitStateID.Invisible) != null)
             {
-                return;
+                continue;
             }
             if (v.bInImmuneState())
             {
-                return;
+                continue;
             }
             if (Mathf.Abs(v.gameObject.transform.position.x - curpos) <= SkillBase.samescreendistance)
             {
