@@ -23,11 +23,11 @@ public class UnitStateSpeedbuffThunder : UnitStateBase
         {
             if (v.HasState(UnitStateFactory.UnitStateID.Invisible) != null)
             {
-                return;
+                continue;
             }
             if (v.bInImmuneState())
             {
-                return;
+                continue;
             }
             if (Mathf.Abs(v.gameObject.transform.position.x - curpos) <= SkillBase.samescreendistance)
             {
