@@ -155,7 +155,10 @@ public class MainUIManager : MonoBehaviour
         go.SetActive(bShow);
         
         if (bShow == true)
-            showpanellist.Add(go);
+        {
+            if (showpanellist.Contains(go) == false)
+                showpanellist.Add(go);
+        }
         else
             showpanellist.Remove(go);
 
