@@ -63,6 +63,7 @@ public class NetworkConnection : MonoBehaviour
 			return false;
 		}
         serverIP = ip;
+        lastReason = NetworkStatusChangeReason.NoneReason;
 
 		Debug.Log("NetworkConnection Init, ip=" + ip + ", port=" + port);
 		socketDesc = new SocketDescriptor((ushort) 0, null);
