@@ -58,8 +58,10 @@ public class FTUEEventUI : FTUEEvent
 		base.Start();
 
 		float audiotime = 0.1f;
-		Conversation conv = convdict[uitype];
-		ui.ShowConversation(ConfigManager.instance.GetMessageByKey(conv.msg), conv.pos);
+		Conversation conv;
+		if (convdict.TryGetValue(uitype, out conv)) {
+			ui.ShowConversation(ConfigManager.instance.GetMessageByKey(conv.msg), conv.pos);
+		}
 
 		switch (uitype) {
 		case UIType.Welcome:
@@ -206,7 +208,7 @@ public class FTUEEventUI : FTUEEvent
 			FTUEUI.instance.HideConversation();
 			FTUEUI.instance.HideButtonIndicator();
 		}
-		var onlyclickbgtype = uitype == UIType.Welcome || uitype == UIType.Finish || uitype == UIType.Speedup_Prepare || uitype == UIType.Skill1_Prepare || uitype == UIType.FLY_FINISH || uitype == UIType.Skill2_Finish || uitype == UIType.Skill1_Finish;
+		var onlyclickbgtype = uitype == UIType.Welcome || uitype == UIType.Finish || uitype == UIType.Speedup_Prepare || uitype == UIType.Skill1_Prepare || uitype == UIType.FLY_FINISH || uitype == UIType.Skill2_Finish || uitype == UIType.Skill1_Finish || uitype == UIType.Skill2_Fire;
 		if (onlyclickbgtype==true && msg == FTUEUI.UIMessageInfo.ClickBg ) {
 			bFinished = true;
 			FTUEUI.instance.EnableConversationCollider(false);
