@@ -100,6 +100,8 @@ public class TutorialTests
             PlayTutorial(game);
             Assert.Equal(new[] { "300", "50", "20" }, new[] { game.Label("gameendpanel/coinvalue"), game.Label("gameendpanel/skillpointvalue"), game.Label("gameendpanel/expvalue") });
             Assert.Equal(100, UserData.instance.ftueprogress);
+            // the server's experience (the stand-in keeps the new account's), not its coin
+            Assert.Equal(0, UserData.instance.exp);
             Assert.False(game.Find("gameendpanel/AgainButton").GetComponent<UIButton>().isEnabled);
 
             game.Click("gameendpanel/BackButton");

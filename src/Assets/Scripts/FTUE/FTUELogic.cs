@@ -103,7 +103,7 @@ public class FTUELogic : MonoBehaviour
 				userdata.UpdateData(UserData.UpdateType.Coin, res.coin, false);
 				userdata.UpdateData(UserData.UpdateType.SkillPoint, res.skillpoint, false);
 				userdata.UpdateData(UserData.UpdateType.Energy, res.energy, false);
-				userdata.UpdateData(UserData.UpdateType.Exp, res.coin, false);            
+				userdata.UpdateData(UserData.UpdateType.Exp, res.exp, false);            
 				userdata.UpdateData(UserData.UpdateType.Level, res.level, false);   
 				userdata.UpdateData(UserData.UpdateType.DailyLevelCount, res.dailylevelcount);
 				userdata.UpdateData(UserData.UpdateType.Inventory, res.inventory);
