@@ -224,7 +224,13 @@ public class ShopSkillRecycle : MonoBehaviour
         { 
             refreshtimelabel = GameObjectVisitor.FindChild(gameObject, "RefreshTimeCount").GetComponent<UILabel>();
         }
-        refreshtimelabel.text = new DateTime((refreshtime - DateTime.Now).Ticks + UserData.instance.serverclientdaltatime).ToString("HH:mm:ss");
+        DateTime now = DateTime.Now;
+        refreshtime = new DateTime(now.Year, now.Month, now.Day, 23, 59, 59);
+        if (refreshtime < now)
+        {
+            refreshtime = refreshtime.AddDays(1);
+        }
+        refreshtimelabel.text = new DateTime((refreshtime - now).Ticks + UserData.instance.serverclientdaltatime).ToString("HH:mm:ss");
     }
 
     void OnClickGotoSkillRecycle(GameObject go)
