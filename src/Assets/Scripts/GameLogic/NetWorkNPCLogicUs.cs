@@ -87,6 +87,10 @@ public class NetworkNPCLogicUs : PlayerLogicBase {
             float nearfuturepast = gamePast + neartime - this.gamePast;
             if (nearfuturepast > 0) {
                 speed.x = (maxdistance - gameObject.transform.position.x) / nearfuturepast;
+                receivedSpeed = xspeed;
+                lastReceivedSpeedTime = Time.time;
+                if(hp !=0)
+                    this.hp = hp;
                 return;
             }
         }
