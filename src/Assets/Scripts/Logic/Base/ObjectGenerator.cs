@@ -132,7 +132,7 @@ public class ObjectGenerator
             
         } else if (difficulty == 0) {
         	Debug.Log("Difficulty is normal!!!");
-            gopool2.Add(gopool2[index]);
+            gopool2.Add(objectlist[0]);
             objectlist.RemoveAt(0);
             newobject = gopool2[index];
             foreach (Transform tf in newobject.transform) {
@@ -144,7 +144,7 @@ public class ObjectGenerator
             objectlist.Add(newobject);
         } else if (difficulty == 1) {
         	Debug.Log("Difficulty is hard!!!");
-            gopool3.Add(gopool3[index]);
+            gopool3.Add(objectlist[0]);
             objectlist.RemoveAt(0);
             newobject = gopool3[index];
             foreach (Transform tf in newobject.transform) {
