@@ -9,6 +9,7 @@ public class EffectMark : MonoBehaviour {
 	public float speeduplasttime;
 	
 	GameObject helper;
+	bool finished;
 	
 	void Start () {
 		helper = HelperObjectPool.instance.GetObject("Mark");
@@ -38,6 +39,9 @@ public class EffectMark : MonoBehaviour {
 	
 	void Finish()
 	{
+		if(finished)
+			return;
+		finished = true;
 		NotificationCenter.RemoveObserver(this, "OnDeath");			
 		NotificationCenter.RemoveObserver(this, "OnImmune");			
 		
