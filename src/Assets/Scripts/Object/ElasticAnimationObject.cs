@@ -95,6 +95,7 @@ public class ElasticAnimationObject : LWFObject {
 			}else
 			{
 				lwf.rootMovie.Stop();
+				curend = int.MaxValue;
 				if(finishcallback != null)
 					finishcallback();
 			}
