@@ -35,6 +35,8 @@ public class MissionConfirmPanel : MonoBehaviour
             sprite.spriteName = item.Value;
             valuego.GetComponent<UILabel>().text = "X" + count.ToString();
             ++index;
+            if (index > 3)
+                break;
         }
         if(index <= 3 && config.item.Length > 0)
         {
