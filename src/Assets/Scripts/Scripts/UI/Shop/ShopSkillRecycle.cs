@@ -94,6 +94,7 @@ public class ShopSkillRecycle : MonoBehaviour
         GameObjectVisitor.RemoveAllChildren(grid.gameObject);
         var configManager = ConfigManager.instance;
         int count = 0;
+        ciShu = 0;
         foreach (KeyValuePair<string, string> item in itemdict)
         {
             var config = configManager.GetItemConfigByItemID(int.Parse(item.Key));
@@ -168,6 +169,7 @@ public class ShopSkillRecycle : MonoBehaviour
         {
             if (success != 0)
             {
+                MainUIManager.instance.ShowIndicatorPanel(false);
                 return;
             }
             UserData.instance.UpdateData(UserData.UpdateType.PurchaseCount, ret.purchasecount);
@@ -179,6 +181,7 @@ public class ShopSkillRecycle : MonoBehaviour
             {
                 if (status != 0)
                 {
+                    MainUIManager.instance.ShowIndicatorPanel(false);
                     return;
                 }
                 itemdict = JsonReader.Deserialize<Dictionary<string, string>>(rret);
