@@ -493,9 +493,9 @@ public class SkillBase
 		
 		defense += target.passiveDefenseValue;
 		
-		if(config.hittype == 1 && hitsound){
+		if(config.hittype == 1){
 			PELVELIACardConfig temp = ConfigManager.instance.GetCardConfigByID(UserData.instance.cardlist[UserData.instance.curcardindex]);
-			if(unitlogic is PlayerLogic && tempType != SkillFactory.HitType.Transform){
+			if(hitsound && unitlogic is PlayerLogic && tempType != SkillFactory.HitType.Transform){
 				SoundManager.Instance.PlayFX_hit(temp);
 			}
 			return true;
