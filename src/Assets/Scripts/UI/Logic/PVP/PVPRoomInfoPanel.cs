@@ -111,6 +111,8 @@ INotificationHandler<PVPGameWillStart>, INotificationHandler<RoomDidLeave>, INot
 			}
 			
 		}
+        if (roomDescriptor == null)
+            return;
         UserData.instance.autoMatchMode = roomDescriptor.profile.isAutoMatch;
         if (UserData.instance.autoMatchMode) {
             UpdateUIForAutoMode();
