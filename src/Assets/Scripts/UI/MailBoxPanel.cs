@@ -203,6 +203,7 @@ public class MailBoxPanel : BasePanel
     {
         GameObjectVisitor.FindChild(mailgroup,"MailTitle").GetComponent<UILabel>().text = ConfigManager.instance.GetMessageByKey("MAIL_LADDERREWRAD_TITLE");
         GameObjectVisitor.FindChild(mailgroup,"MailContent").GetComponent<UILabel>().text = string.Format(ConfigManager.instance.GetMessageByKey("MAIL_LADDERREWARD_CONTENT"),info.description);
+        GameObjectVisitor.FindChild(mailgroup,"ItemGroup").SetActive(true);
         
         var itemlist = JsonReader.Deserialize < Dictionary<string,string> > (info.content);
         int count = 1;
