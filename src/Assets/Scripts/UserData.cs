@@ -547,7 +547,7 @@ public class UserData
             UpdateDataByCharacterLevel();
 
             if (this.levelprogress != null)
-                this.currentworld = levelprogress.Length / 10 + 1;
+                this.currentworld = Math.Min(levelprogress.Length / 10 + 1, 2);
 
             fn();
 
