@@ -184,7 +184,8 @@ public class GuildPanelNotInGuild : MonoBehaviour {
         if (GameObjectVisitor.FindChild(GameObjectVisitor.FindChild(gameObject, "SearchPanel"), "Input").GetComponent<UIInput>().validation == UIInput.Validation.Integer) {
             string sId = GameObjectVisitor.FindChild(GameObjectVisitor.FindChild(GameObjectVisitor.FindChild(gameObject, "SearchPanel"), "Input"), "Label").GetComponent<UILabel>().text;
             
-            id = int.Parse(sId);
+            if (!int.TryParse(sId, out id))
+                return;
             p.id = id;
             p.name = string.Empty;
         }
