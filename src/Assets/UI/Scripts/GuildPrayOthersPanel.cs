@@ -57,6 +57,7 @@ public class GuildPrayOthersPanel : MonoBehaviour {
         p.id = guildid;
         NetClient.instance.Post<PELVELIAUserBlob>(p, (int status, PELVELIAUserBlob blob) => {
             MainUIManager.instance.ShowIndicatorPanel(false);
+            if (status != 0) return;
             int energyadd = blob.energy - userdata.energy;
             userdata.energy = blob.energy;
             if (blob.gem > 0) userdata.UpdateData(UserData.UpdateType.Gem, blob.gem);
