@@ -37,6 +37,9 @@ public class GuildPrayPanel : MonoBehaviour {
         ActionParamConfirmPreyCoin p = new ActionParamConfirmPreyCoin();
         NetClient.instance.Post<PELVELIAUserBlob>(p, (int status, PELVELIAUserBlob ret) => {
             MainUIManager.instance.ShowIndicatorPanel(false);
+            if (status != 0) {
+                return;
+            }
             UserData userdata = UserData.instance;
             int coinadd = ret.coin - userdata.coin;
             userdata.coin = ret.coin;
