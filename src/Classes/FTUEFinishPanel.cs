@@ -112,14 +112,17 @@ public class FTUEFinishPanel : MonoBehaviour
 		if(result.itemlist != null)
 		{
 			GameObject item = GameObjectVisitor.FindChild(gameObject, "item");
-			item.SetActive(true);
 			
 			System.Collections.IEnumerator it = result.itemlist.GetEnumerator();
-			it.MoveNext();
-			KeyValuePair<string, int> pair = (KeyValuePair<string, int>)(it.Current);
-			
-			PELVELIAItemConfig config = ConfigManager.instance.GetItemConfigByInventoryKey(pair.Key);
-			item.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>().spriteName = config.icon;
+			bool hasItem = it.MoveNext();
+			item.SetActive(hasItem);
+			if(hasItem)
+			{
+				KeyValuePair<string, int> pair = (KeyValuePair<string, int>)(it.Current);
+				
+				PELVELIAItemConfig config = ConfigManager.instance.GetItemConfigByInventoryKey(pair.Key);
+				item.transform.GetChild(0).FindChild("Sprite").GetComponent<UISprite>().spriteName = config.icon;
+			}
 		}
 		else
 		{
