@@ -98,6 +98,9 @@ public class ShopCharacter : MonoBehaviour {
 				userdata.advancedlevellist = new System.Collections.Generic.List<int>(JsonReader.Deserialize<int[]>(ret.advancedlevellist));
 				
 				int cindex = param.character -2- curpage*3;
+				if(cindex < 0 || cindex >= characteritemlist.Length) {
+					return;
+				}
 				GameObject item = GameObjectVisitor.FindChild(gameObject, "ShopCharacterItem"+cindex);
 			 	GameObjectVisitor.FindChild(item, "Button"+cindex).SetActive(false);
 			 	GameObjectVisitor.FindChild(item, "Buy"+cindex).SetActive(true);
