@@ -13,9 +13,9 @@ public class MonsterBase : TerrainBase
     protected void ParseValue(string config)
     {
         string[] values = config.Split(',');
-        hp = float.Parse(values[0]);
-        value1 = float.Parse(values[1]);
-        value2 = float.Parse(values[2]);
+        hp = float.Parse(values[0], System.Globalization.CultureInfo.InvariantCulture);
+        value1 = float.Parse(values[1], System.Globalization.CultureInfo.InvariantCulture);
+        value2 = float.Parse(values[2], System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public virtual void Peak()

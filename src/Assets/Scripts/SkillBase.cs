@@ -72,7 +72,7 @@ public class SkillBase
 			string tempString = ConfigManager.instance.GetInGameConfigStringValue (tempdt.ToString ());
 			string[] strlist = tempString.Split(',');
 			foreach(string tempStr in strlist){
-				if(skillid == (int)float.Parse(tempStr)){
+				if(skillid == (int)float.Parse(tempStr, System.Globalization.CultureInfo.InvariantCulture)){
 					return tempdt;
 				}
 			}

@@ -38,11 +38,11 @@ public class BattleZombie
 	public void Init(PELVELIALevelConfig levelconfig)
 	{
 		string[] list = levelconfig.zombietime.Split(new char[]{','});
-		countdown_time = float.Parse(list[0]);
-		loop_time = float.Parse(list[1]);
-		zstate_time = float.Parse(list[2]);
-		zstate_add_time = float.Parse(list[3]);
-		zstate_add_time2 = float.Parse(list[4]);
+		countdown_time = float.Parse(list[0], System.Globalization.CultureInfo.InvariantCulture);
+		loop_time = float.Parse(list[1], System.Globalization.CultureInfo.InvariantCulture);
+		zstate_time = float.Parse(list[2], System.Globalization.CultureInfo.InvariantCulture);
+		zstate_add_time = float.Parse(list[3], System.Globalization.CultureInfo.InvariantCulture);
+		zstate_add_time2 = float.Parse(list[4], System.Globalization.CultureInfo.InvariantCulture);
 		buff_ratio = levelconfig.zombiebuffratio;
 
 		bStartInfect = false;

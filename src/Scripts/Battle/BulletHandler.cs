@@ -56,8 +56,8 @@ public class BulletHandler
 		string temp = ConfigManager.instance.GetInGameConfigStringValue(PELVELIAInGameConfig.BULLET_HP);
 		
 		string[] list = temp.Split (new char[]{','});
-		float a = float.Parse (list [0]);
-		float b = float.Parse (list [1]);
+		float a = float.Parse (list [0], System.Globalization.CultureInfo.InvariantCulture);
+		float b = float.Parse (list [1], System.Globalization.CultureInfo.InvariantCulture);
 		
 		bullethp = a + b * GameManager.instance.GetLevelConfig().monsterlevel;
 		bulletspeed = ConfigManager.instance.GetInGameConfigByKey(PELVELIAInGameConfig.BULLET_SPEED);
@@ -75,8 +75,8 @@ public class BulletHandler
 			return;
 		}
 		
-		float bulletx = float.Parse( bulletlist[bulletindex] );
-		float bullety = float.Parse( bulletyposlist[bulletindex] );
+		float bulletx = float.Parse( bulletlist[bulletindex], System.Globalization.CultureInfo.InvariantCulture );
+		float bullety = float.Parse( bulletyposlist[bulletindex], System.Globalization.CultureInfo.InvariantCulture );
 		
 		GameObject player = PlayerLogic.instance.gameObject;
 		if(player.transform.position.x > bulletx )

@@ -52,7 +52,7 @@ public class PELVELIAItemConfig
     string[] val = source.Split(',');
     int[] s = new int[val.Length];
     for (int i = 0; i < val.Length; i++) {
-      s[i] = (int)float.Parse(val[i]);
+      s[i] = (int)float.Parse(val[i], System.Globalization.CultureInfo.InvariantCulture);
     }
     return s;
   }

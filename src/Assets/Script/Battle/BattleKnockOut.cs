@@ -24,7 +24,7 @@ public class BattleKnockOut {
 		string[] times = levelconfig.knockouttime.Split(',');
 		foreach (var t in times)
 		{
-			knockTimeList.Add(float.Parse(t));
+			knockTimeList.Add(float.Parse(t, System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 	public void Update(float deltaTime){

@@ -27,8 +27,8 @@ public class BattleTimeTrail  {
         this.levelconfig = levelconfig;
         string value = ConfigManager.instance.GetInGameConfigStringValue("KILL_BUFF");
         string[] values = value.Split(',');
-        killbuff_basetime = float.Parse(values[0]);
-        killbuff_factor = float.Parse(values[1]);
+        killbuff_basetime = float.Parse(values[0], System.Globalization.CultureInfo.InvariantCulture);
+        killbuff_factor = float.Parse(values[1], System.Globalization.CultureInfo.InvariantCulture);
         killbuff_times = 0;
 		timetrailRound = 0;
 		timetrailDistanceList = new List<float>();
@@ -38,8 +38,8 @@ public class BattleTimeTrail  {
 		foreach (var t in eachtime)
 		{
 			string[] time = t.Split(',');
-			timetrailDistanceList.Add(float.Parse(time[0]));
-			timetrailTimeList.Add(float.Parse(time[1]));
+			timetrailDistanceList.Add(float.Parse(time[0], System.Globalization.CultureInfo.InvariantCulture));
+			timetrailTimeList.Add(float.Parse(time[1], System.Globalization.CultureInfo.InvariantCulture));
 		}
 
         foreach (var d in timetrailDistanceList)

@@ -43,7 +43,7 @@ public class InGameTipHandler {
 		if(tipindex >= tiplist.Length)
 			return;
 		string[] tip = tiplist[tipindex].Split(new char[]{','});
-		float dis = float.Parse(tip[0]);
+		float dis = float.Parse(tip[0], System.Globalization.CultureInfo.InvariantCulture);
 		string key = tip[1];
 		GameObject player = PlayerLogic.instance.gameObject;
 		if(player.transform.position.x > dis)

@@ -151,8 +151,8 @@ public class NPCLogic : UnitLogic
         if(timeRange == string.Empty)
             return 10.0f;
         string[] arr = timeRange.Split(new char[]{','});
-        float timefrom = float.Parse(arr[0]);
-        float timeto = float.Parse(arr[1]);
+        float timefrom = float.Parse(arr[0], System.Globalization.CultureInfo.InvariantCulture);
+        float timeto = float.Parse(arr[1], System.Globalization.CultureInfo.InvariantCulture);
         float result = Random.Range(timefrom, timeto);
         return result;
     }
@@ -166,7 +166,7 @@ public class NPCLogic : UnitLogic
 		string[] emeraldtimearr = this.emeraldtime.Split(new char[]{','});
 		if(this.speedlevel >= emeraldtimearr.Length)
 			return;
-		this.emeraldinvoketime = float.Parse(emeraldtimearr[this.speedlevel]);
+		this.emeraldinvoketime = float.Parse(emeraldtimearr[this.speedlevel], System.Globalization.CultureInfo.InvariantCulture);
 		
 		this.baseemeraldtime += Time.deltaTime;
 		if(this.baseemeraldtime > this.emeraldinvoketime)
@@ -211,10 +211,10 @@ public class NPCLogic : UnitLogic
         if(avoidobstacleratio == null || avoidobstacleratio == string.Empty)
             return false;
         string[] rangelist = avoidobstacleratio.Split(new char[]{','});
-        float rangefrom = float.Parse(rangelist[0]);
-        float rangeto = float.Parse(rangelist[0]);
+        float rangefrom = float.Parse(rangelist[0], System.Globalization.CultureInfo.InvariantCulture);
+        float rangeto = float.Parse(rangelist[0], System.Globalization.CultureInfo.InvariantCulture);
         if(rangelist.Length > 1)
-            rangeto = float.Parse(rangelist[1]);
+            rangeto = float.Parse(rangelist[1], System.Globalization.CultureInfo.InvariantCulture);
 
         float ratio = obstacle ? rangefrom : rangeto;
 
@@ -237,7 +237,7 @@ public class NPCLogic : UnitLogic
         if(jumptime == string.Empty)
             return;
         string[] arr = jumptime.Split(new char[]{','});
-        float val = float.Parse(arr[1]);
+        float val = float.Parse(arr[1], System.Globalization.CultureInfo.InvariantCulture);
         if(val >= 1000)
             return;
         if(!CanJump())
@@ -336,7 +336,7 @@ public class NPCLogic : UnitLogic
         spiritballbenefit.unit = this;
         spiritballbenefit.sType = (BenefitSpiritBall.SpiritType)(int.Parse(arr[0]));
 
-        spiritballbenefit.SetParamForNPC(float.Parse(arr[1]), float.Parse(arr[2]));
+        spiritballbenefit.SetParamForNPC(float.Parse(arr[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(arr[2], System.Globalization.CultureInfo.InvariantCulture));
         spiritballbenefit.Hit();
         HelperObjectPool.instance.RecycleObject("SpiritBall", spiritball);
 	}

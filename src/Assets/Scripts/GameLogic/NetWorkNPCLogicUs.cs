@@ -242,8 +242,8 @@ public class NetworkNPCLogicUs : PlayerLogicBase {
 
     float getInvoketime(String timeRange) {
         String[] aa = timeRange.Split(new Char[] {','});
-        float min = float.Parse(aa[0]);
-        float max = float.Parse(aa[1]);
+        float min = float.Parse(aa[0], System.Globalization.CultureInfo.InvariantCulture);
+        float max = float.Parse(aa[1], System.Globalization.CultureInfo.InvariantCulture);
         float time = UnityEngine.Random.Range(min, max);
         return time;
     }
@@ -286,10 +286,10 @@ public class NetworkNPCLogicUs : PlayerLogicBase {
             return false;
         }
         string[] aa = avoidobstacleratio.Split(',');
-        float ratio = float.Parse(aa[0]);
-        float ratio2 = float.Parse(aa[0]);
+        float ratio = float.Parse(aa[0], System.Globalization.CultureInfo.InvariantCulture);
+        float ratio2 = float.Parse(aa[0], System.Globalization.CultureInfo.InvariantCulture);
         if (aa.Length > 1) {
-            ratio2 = float.Parse(aa[1]);
+            ratio2 = float.Parse(aa[1], System.Globalization.CultureInfo.InvariantCulture);
         }
         float newration = obstacle ? ratio : ratio2;
         if (Mathf.Max((float)UnityEngine.Random.Range(0.0f, 1.0f), 0f) < newration && CanJump() && other) {
@@ -305,7 +305,7 @@ public class NetworkNPCLogicUs : PlayerLogicBase {
     public void Jump() 
     {
         string[] aa = jumptime.Split(',');
-        float rate = float.Parse(aa[1]);
+        float rate = float.Parse(aa[1], System.Globalization.CultureInfo.InvariantCulture);
         if(rate >=1000)
         {
             return;

@@ -639,9 +639,9 @@ public class LevelSelectInfoPanel:BasePanel
                 break;
             case UserData.BattleType.Zombie:
                 string[] zombietimelist = levelconfig.zombietime.Split(',');
-                string dealtime = float.Parse(zombietimelist[2]).ToString();
-                string hurtdealtime = float.Parse(zombietimelist[3]).ToString();
-                string recovertime = float.Parse(zombietimelist[4]).ToString();
+                string dealtime = float.Parse(zombietimelist[2], System.Globalization.CultureInfo.InvariantCulture).ToString();
+                string hurtdealtime = float.Parse(zombietimelist[3], System.Globalization.CultureInfo.InvariantCulture).ToString();
+                string recovertime = float.Parse(zombietimelist[4], System.Globalization.CultureInfo.InvariantCulture).ToString();
                 string addhurt = levelconfig.zombiebuffratio * 100 + "%";
                 title = ConfigManager.instance.GetMessageByKey("ZOMBIE");
                 rule = string.Format(ConfigManager.instance.GetMessageByKey("GAMERULE_ZOMBIE"), dealtime, addhurt, hurtdealtime, recovertime);

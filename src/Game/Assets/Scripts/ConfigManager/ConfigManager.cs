@@ -452,7 +452,7 @@ public class ConfigManager
                 ingameconfigdict.Add(item.id, item.value);
             }
         }
-        return float.Parse(ingameconfigdict[key]);
+        return float.Parse(ingameconfigdict[key], System.Globalization.CultureInfo.InvariantCulture);
     }
     public string GetInGameConfigStringValue(string key)
     {
