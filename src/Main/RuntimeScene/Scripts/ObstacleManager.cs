@@ -80,9 +80,9 @@ public class ObstacleManager {
 			{
 				GameObject obs = obstacallist[s];
 				if(obs.GetComponentInChildren<TraceTarget>() != null)
-					break;
+					continue;
 				if(obs.transform.position.x > localplayer.transform.position.x)
-					break;
+					continue;
 			}
 			RemoveObject(s);
 		}
