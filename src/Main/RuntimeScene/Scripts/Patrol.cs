@@ -15,7 +15,7 @@ public class Patrol : MonoBehaviour {
 		Vector3 pos = gameObject.transform.localPosition;
 		pos.x += dir*speed*Time.deltaTime;
 		if(Mathf.Abs(pos.x - originx) >= range)
-			dir = -dir;
+			dir = Mathf.Sign(originx - pos.x);
 		gameObject.transform.localPosition = pos;
 	}
 }
