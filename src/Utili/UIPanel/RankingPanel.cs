@@ -57,7 +57,7 @@ public class RankingPanel : MonoBehaviour {
 		
 	}
 	void scrollviewXia(GameObject go){
-		if((_index<-(ciShu-6))||ciShu<=6){
+		if((_index<=-(ciShu-6))||ciShu<=6){
 			return;
 		}
 		_index --;

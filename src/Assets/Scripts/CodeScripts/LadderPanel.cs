@@ -41,7 +41,7 @@ public class LadderPanel : BasePanel {
 
 	void scrollviewXia (GameObject go) {
 
-		if (_index < -(ciShu - 5) || ciShu <= 5) {
+		if (_index <= -(ciShu - 5) || ciShu <= 5) {
 			return;
 		}
 		_index -= 1;

@@ -53,7 +53,7 @@ public class MissionPanel : BasePanel
 	
 	void scrollviewXia(GameObject go)
 	{
-		if(_index< -(ciShu - 3) || ciShu <= 3)
+		if(_index <= -(ciShu - 3) || ciShu <= 3)
 			return;
 		_index--;
 		SpringPanel.Begin(scrollview.gameObject,new Vector3(-54f,-_index*260 + 284,0),5f);
