@@ -123,6 +123,8 @@ public class SkillRaceTests
             RaceTests.OpenLoadout(game);
             Assert.NotNull(game.Find("SkillSelected/Slot5/btn_select"));
             int[] chosen = { 9, 10, 3, 4, 5 };
+            // a skill already in a slot takes no second one
+            game.Click("activeskillgrid/9");
             foreach (int id in chosen)
                 game.Click("activeskillgrid/" + id);
             game.Click("activeskillgrid/8");

@@ -520,7 +520,7 @@ public class LevelSelectSkillPanel : SkillActiveHandler
 		int activeCount = 0;
 		foreach (UISprite sprite in selspritelist)
 		{        
-			if(sprite.spriteName == selected)
+			if(sprite.spriteName == selected + "_circle")
 			{
 				if(  (button.name.Contains("#") && !sprite.name.Contains("#"))
 				   ||(!button.name.Contains("#") && sprite.name.Contains("#"))
