@@ -133,6 +133,8 @@ public class RankingPanel : MonoBehaviour {
 		MainUIManager.instance.ShowIndicatorPanel(true);
 		ActionParamRTPVPLeaderboard param = new ActionParamRTPVPLeaderboard();
 		NetClient.instance.Post<PELVELIALeaderboardData[]>(param, (status, leadboardlist) => {
+			ciShu = 0;
+			_index = 0;
 			MainUIManager.instance.ShowIndicatorPanel(false);
 			if(status != 0) return;
 			UpdateLeadBoardData(leadboardlist, RankType.PVPScore);
@@ -154,6 +156,8 @@ public class RankingPanel : MonoBehaviour {
 		ActionParamLeadboard param = new ActionParamLeadboard();
         param.leaderboardtype = ActionParamLeadboard.LeaderboardType.LadderPermanent; 
 		NetClient.instance.Post<PELVELIALeaderboardData[]>(param, (status, leadboardlist) => {
+			ciShu = 0;
+			_index = 0;
 			MainUIManager.instance.ShowIndicatorPanel(false);
 			if(status != 0) return;
 			UpdateLeadBoardData(leadboardlist, RankType.LadderPermanent);
