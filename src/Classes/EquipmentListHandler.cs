@@ -31,7 +31,7 @@ public class EquipmentListHandler : InventoryPanel {
 		prefabName = "UI/EquipmentItem";
 
 		if(recommendEquipTip == null){
-			recommendEquipTip = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/RecommendEquipTip"));
+			recommendEquipTip = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/RecommendEquipTip"));
 			recommendEquipTip.ChangeParent(gameObject, false);
 			recommendEquipTip.transform.localPosition = Vector3.zero;
 			recommendEquipTip.transform.localScale = Vector3.one;	

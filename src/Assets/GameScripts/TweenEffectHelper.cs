@@ -21,7 +21,7 @@ public class TweenEffectHelper{
         GameObject defenselabel = GameObjectVisitor.FindChild(go,"DefenseEffect");
         if (defenselabel==null)
         {
-            defenselabel = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/DefenseEffect"));
+            defenselabel = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/DefenseEffect"));
             defenselabel.name = "DefenseEffect";
             GameObject_Hierarchy.ChangeParent(defenselabel,go,false);
             defenselabel.transform.localPosition = new Vector3(0.3f,-1.7f,-50);
@@ -53,7 +53,7 @@ public class TweenEffectHelper{
         GameObject man = GameObjectVisitor.FindChild(go,"WarCrushMan");
         if (man == null)
         {
-            man = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/WarCrush"));
+            man = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/WarCrush"));
             man.name =  "WarCrushMan";
             GameObject_Hierarchy.ChangeParent(man,go,false);
             man.transform.localPosition = pos;
@@ -97,7 +97,7 @@ public class TweenEffectHelper{
         GameObject silence = GameObjectVisitor.FindChild(go,"Silence");
         if (silence == null)
         {
-            silence = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/Silence"));
+            silence = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/Silence"));
             silence.name =  "Silence";
             GameObject_Hierarchy.ChangeParent(silence, go, false);
             silence.transform.localPosition = pos;
@@ -131,7 +131,7 @@ public class TweenEffectHelper{
         GameObject lighteffect = GameObjectVisitor.FindChild(go,"StoneRainLight");
         if (lighteffect == null)
         {
-            lighteffect = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/StoneRainLight"));
+            lighteffect = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/StoneRainLight"));
             lighteffect.name =  "StoneRainLight";
             GameObject_Hierarchy.ChangeParent(lighteffect, go, false);
             lighteffect.transform.localPosition = pos;
@@ -156,7 +156,7 @@ public class TweenEffectHelper{
         GameObject killbuff = GameObjectVisitor.FindChild(go,"KillBuff");
         if (killbuff==null)
         {
-            killbuff = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/KillBuff"));
+            killbuff = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/KillBuff"));
             GameObject_Hierarchy.ChangeParent(killbuff,go,false);
             killbuff.transform.localScale = new Vector3(0.08f,0.08f,1);
             killbuff.transform.localPosition = new Vector3(0,15,0);
@@ -179,7 +179,7 @@ public class TweenEffectHelper{
         GameObject timeLabel = GameObjectVisitor.FindChild(go,"TimeLabel");
         if (timeLabel==null)
         {
-            timeLabel = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/TimeLabel"));
+            timeLabel = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/TimeLabel"));
             GameObject_Hierarchy.ChangeParent(timeLabel,go,false);
             timeLabel.transform.localScale = new Vector3(0.1f,0.1f,1);
             timeLabel.name = "TimeLabel";
@@ -201,7 +201,7 @@ public class TweenEffectHelper{
         GameObject hplabel = GameObjectVisitor.FindChild(go,"HPLabel");
         if (hplabel==null)
         {
-            hplabel = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/HPLabel"));
+            hplabel = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/HPLabel"));
             GameObject_Hierarchy.ChangeParent(hplabel,go,false);
             hplabel.transform.localScale = new Vector3(0.1f,0.1f,1);
             hplabel.name = "HPLabel";
@@ -233,7 +233,7 @@ public class TweenEffectHelper{
         GameObject slowdown = GameObjectVisitor.FindChild(go,"SlowDownTip");
         if(slowdown == null)
         {
-            slowdown = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/SlowDownTip"));
+            slowdown = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/SlowDownTip"));
             GameObject_Hierarchy.ChangeParent(slowdown,go,false);
             slowdown.name = "SlowDownTip";
         }

@@ -57,7 +57,7 @@ public class LevelSelectPanel : BasePanel
 		
 		for(int i=1;i<=levelnumber;i++)
 		{
-			GameObject item=(GameObject)GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/LevelItem"));
+			GameObject item=(GameObject)GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/LevelItem"));
 			
 			GameObjectVisitor.FindChild(item,"Label").GetComponent<UISprite>().spriteName="level_"+i;
 			
@@ -193,7 +193,7 @@ public class LevelSelectPanel : BasePanel
         if(effect.name!=currentworld.ToString())
         {
             GameObjectVisitor.RemoveAllChildren(effect);
-            GameObject p = (GameObject)GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("LevelMap/NormalMapEffect" + currentworld));
+            GameObject p = (GameObject)GameObject.Instantiate(AssetManager.instance.LoadAsset("LevelMap/NormalMapEffect" + currentworld));
             if (null != p)
             {
                 p.name = "NormalMapEffect" + currentworld;

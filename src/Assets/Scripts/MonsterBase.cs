@@ -57,7 +57,7 @@ public class MonsterBase : TerrainBase
         GameObject label = GameObjectVisitor.FindChild(gameObject, "EffectLabel");
         if (label == null)
         {
-            label = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/EffectLabel"));
+            label = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/EffectLabel"));
             label.name = "EffectLabel";
             GameObject_Hierarchy.ChangeParent(label, gameObject, false);
             label.transform.localPosition = new Vector3(0, 10, -20);

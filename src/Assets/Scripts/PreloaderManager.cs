@@ -107,7 +107,7 @@ public class PreloaderManager : MonoBehaviour {
 
 		Vector3 vPos = new Vector3 (-200, 0, 0);
 		foreach (string effectName in assetlist) {
-			GameObject effectEntity = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/" + effectName.ToString()));
+			GameObject effectEntity = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/" + effectName.ToString()));
 			effectEntity.name = effectName.ToString();
 			effectEntity.transform.localPosition = vPos;
 

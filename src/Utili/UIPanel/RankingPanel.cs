@@ -257,7 +257,7 @@ public class RankingPanel : MonoBehaviour {
 			while (index < leadboardlist.Length)
 			{
 				ciShu++;
-				var go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/RankingItem"));
+				var go = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/RankingItem"));
 				grid.AddChild(go.transform);
                 go.transform.localScale = Vector3.one;
 				FillupItemData(go, leadboardlist[index], index, type == RankType.Ladder);

@@ -44,7 +44,7 @@ public class BattleTimeTrail  {
 
         foreach (var d in timetrailDistanceList)
 		{
-			GameObject go = GameObject_Instantiate.Instantiate((GameObject)AssetManager.instance.LoadAsset("Levels/TimeTrailIndicator"));
+			GameObject go = GameObject.Instantiate((GameObject)AssetManager.instance.LoadAsset("Levels/TimeTrailIndicator"));
 			go.transform.localPosition = new Vector3(d, -7, -50);
 		}
 	}

@@ -112,30 +112,30 @@ public class LevelManager : MonoBehaviour
 	{
 		PELVELIALevelConfig config = GameManager.instance.GetLevelConfig();
 		//background 
-		GameObject background_obj =  GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Levels/ScrollBackgrounds/" + config.scrolllayer));
+		GameObject background_obj =  GameObject.Instantiate(AssetManager.instance.LoadAsset("Levels/ScrollBackgrounds/" + config.scrolllayer));
 		background_obj.transform.localPosition = new Vector3(2 * 17.0f, 0, (float)LayerManager.LayerOrder.FirstBg);
         GameObject_Hierarchy.ChangeParent(background_obj, defaultroot, false);
         
         GameObject environment_particle;
         if (config.scrolllayer == "ScrollGround6") {
             // Xue
-            environment_particle = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Snow"));
+            environment_particle = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Snow"));
         }
         else if (config.scrolllayer == "ScrollGround3") {
-            environment_particle = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Forest"));
+            environment_particle = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Forest"));
         }
         else if (config.scrolllayer == "ScrollGround4" || config.scrolllayer == "ScrollGround7") {
-            environment_particle = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Desert"));
+            environment_particle = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Desert"));
         }
         else if (config.scrolllayer == "ScrollGround5") {
-            environment_particle = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Sea"));
+            environment_particle = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Sea"));
         }
         else if (config.scrolllayer == "ScrollGround8") {
-            environment_particle = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Bamboo"));
+            environment_particle = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Bamboo"));
         }
         else {
             // others
-            environment_particle = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Sky"));
+            environment_particle = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/Particle_Scene_Sky"));
         }
         GameObject_Hierarchy.ChangeParent(environment_particle, Camera.main.gameObject, false);
         
@@ -170,7 +170,7 @@ public class LevelManager : MonoBehaviour
 	}
     
     private void InitHitAnimation(string scrolllayername) {
-        hitAnimationContainer = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/HitAnimation")) as GameObject;
+        hitAnimationContainer = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/HitAnimation")) as GameObject;
         hitAnimationContainer.name = "hitAnimation";
         GameObject_Hierarchy.ChangeParent(hitAnimationContainer, GameObject.Find("CameraFollower"), false);
         string bgname = string.Empty;
@@ -274,17 +274,17 @@ public class LevelManager : MonoBehaviour
 		
     public void LoadBonusScene(float xpos) {
         if(bonusObjectList.Count == 0) {
-            GameObject cloud_terrain_obj = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Levels/Terrains/Cloud")) as GameObject;
+            GameObject cloud_terrain_obj = GameObject.Instantiate(AssetManager.instance.LoadAsset("Levels/Terrains/Cloud")) as GameObject;
             GameObject_Hierarchy.ChangeParent(cloud_terrain_obj, terrainroot, false);
             cloud_terrain_obj.transform.localPosition = new Vector3(0,170,(float)LayerManager.LayerOrder.Terrain);
             bonusObjectList.Add(cloud_terrain_obj);
 
-            GameObject scrollground_bg_obj = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Levels/ScrollBackgrounds/BonusScrollGround")) as GameObject;
+            GameObject scrollground_bg_obj = GameObject.Instantiate(AssetManager.instance.LoadAsset("Levels/ScrollBackgrounds/BonusScrollGround")) as GameObject;
             GameObject_Hierarchy.ChangeParent(scrollground_bg_obj, defaultroot, false);
             scrollground_bg_obj.transform.localPosition = new Vector3(0,200,0);
             bonusObjectList.Add(scrollground_bg_obj);
 
-            GameObject bonus_gold_star = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Levels/Benefits/BonusBenefit")) as GameObject;
+            GameObject bonus_gold_star = GameObject.Instantiate(AssetManager.instance.LoadAsset("Levels/Benefits/BonusBenefit")) as GameObject;
             GameObject_Hierarchy.ChangeParent(bonus_gold_star, obstacleroot, false);
             bonus_gold_star.transform.localPosition = new Vector3(0,200, (float)LayerManager.LayerOrder.Benefit);
             bonusObjectList.Add(bonus_gold_star);

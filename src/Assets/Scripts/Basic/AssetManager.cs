@@ -37,7 +37,7 @@ public class AssetManager
     public void LoadLWFCharacterAssets(string anim, GameObject parent)
     {
         GameObjectVisitor.RemoveAllChildren(parent);
-        GameObject go = GameObject_Instantiate.Instantiate(LoadAsset("LWF/Character/" + anim));
+        GameObject go = GameObject.Instantiate(LoadAsset("LWF/Character/" + anim));
         go.name = anim;
         go.ChangeParent(parent, false);
         go.transform.localPosition = Vector3.zero;

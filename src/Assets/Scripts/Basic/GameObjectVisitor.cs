@@ -77,19 +77,3 @@ public static class GameObject_Hierarchy
         child.layer = parent != null ? parent.layer : child.layer;
     }
 }
-
-public static class GameObject_Instantiate
-{
-    public static GameObject Instantiate(Object original)
-    {
-        return Object.Instantiate(original) as GameObject;
-    }
-}
-
-public static class Util
-{
-    public static Object Instantiate(Object original)
-    {
-        return Object.Instantiate(original);
-    }
-}

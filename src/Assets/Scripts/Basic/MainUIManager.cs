@@ -267,7 +267,7 @@ public class MainUIManager : MonoBehaviour
         else
         {
             GameObject prefab = AssetManager.instance.LoadAsset("UI/" + name.ToString()) as GameObject;
-            GameObject go = GameObject_Instantiate.Instantiate(prefab);
+            GameObject go = GameObject.Instantiate(prefab);
             go.name = name.ToString();
             GameObject_Hierarchy.ChangeParent(go, uicamera, false);
             go.SetActive(show);

@@ -190,7 +190,7 @@ public class LadderPanel : BasePanel {
 			for(int i=itemlist.size;i<leadboardlist.Length;++i)
 			{
 				ciShu += 1;
-				GameObject prefab = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/LadderRoadRankingItem"));
+				GameObject prefab = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/LadderRoadRankingItem"));
 				gridparent.AddChild(prefab.transform);
 				prefab.transform.localScale = Vector3.one;
 				FillupItemData(prefab,leadboardlist[i],i);

@@ -129,7 +129,7 @@ public class FTUELogic : MonoBehaviour
 			return ;
 		}
 		DelayExecute.Perform(2.0f, ()=> {
-			var prefab = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/LevelUpPanel"));
+			var prefab = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/LevelUpPanel"));
 			GameObject_Hierarchy.ChangeParent(prefab, FTUEUI.instance.gameObject.transform.GetChild(0).gameObject, false);
 			prefab.transform.localScale = Vector3.one;
 			prefab.transform.localPosition = Vector3.zero;
@@ -182,7 +182,7 @@ public class FTUELogic : MonoBehaviour
 	public GameObject GetAsset(string name)
 	{
 		if (objectdict.ContainsKey(name) == false) {
-			objectdict[name] = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/" + name));
+			objectdict[name] = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/" + name));
 		}
 		return objectdict[name];
 	}

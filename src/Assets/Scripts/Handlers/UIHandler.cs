@@ -313,7 +313,7 @@ public class UIHandler : MonoBehaviour {
 
     private void addDistanceIndicator()
     {
-        this.pastDistance = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/PastDistance"));
+        this.pastDistance = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/PastDistance"));
         pastDistance.name = "PastDistance";
         GameObject_Hierarchy.ChangeParent(this.pastDistance, this.gameObject, false);
         this.pastDistance.transform.localScale = Vector3.one;
@@ -328,13 +328,13 @@ public class UIHandler : MonoBehaviour {
         {
             float ratio = distance / GameManager.instance.GetLevelConfig().distance;
             float xlocalpos = barwidth * (ratio - 0.5f);
-            GameObject go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/TimeIndicator"));
+            GameObject go = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/TimeIndicator"));
             GameObject_Hierarchy.ChangeParent(go, distanceIndicator.gameObject, false);
             go.transform.localPosition = new Vector3(xlocalpos, -17, 0);
             go.transform.localScale = Vector3.one;
         }
 
-        this.timeTrailPoint = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/TimeTrailPoint"));
+        this.timeTrailPoint = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/TimeTrailPoint"));
         this.timeTrailPoint.name = "TimeTrailPoint";
         GameObject_Hierarchy.ChangeParent(this.timeTrailPoint, this.gameObject, false);
         this.timeTrailPoint.transform.localScale = Vector3.one;
@@ -856,7 +856,7 @@ public class UIHandler : MonoBehaviour {
         if (!skillnames.Contains(sname))
         {
             UIHandler.instance.skillnames.Add(sname);
-            GameObject go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillPrepareLabel"));
+            GameObject go = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillPrepareLabel"));
             go.name = "SkillPrepareLabel";
             GameObject_Hierarchy.ChangeParent(go, this.gameObject, false);
             go.transform.localScale = Vector3.one;
@@ -906,7 +906,7 @@ public class UIHandler : MonoBehaviour {
         }
         else
         {
-            go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillHint"));
+            go = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillHint"));
             go.name = "SkillHint_" + skillid;
             GameObject_Hierarchy.ChangeParent(go, this.gameObject, false);
             go.transform.localPosition = pos + this.switchskill.transform.localPosition;
@@ -927,7 +927,7 @@ public class UIHandler : MonoBehaviour {
         }
         else
         {
-            go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillArrowHint"));
+            go = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillArrowHint"));
             go.name = "SkillArrowHint" + skillid;
             GameObject_Hierarchy.ChangeParent(go, this.gameObject, false);
             go.transform.localScale = Vector3.one;
@@ -964,7 +964,7 @@ public class UIHandler : MonoBehaviour {
         }
         else
         {
-            go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillHint"));
+            go = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillHint"));
             go.name = "SprintHint";
             GameObject_Hierarchy.ChangeParent(go, this.gameObject, false);
             go.transform.localPosition = speedup.transform.localPosition;
@@ -985,7 +985,7 @@ public class UIHandler : MonoBehaviour {
         }
         else
         {
-            go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillArrowHint"));
+            go = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillArrowHint"));
             go.name = "SprintArrowHint";
             GameObject_Hierarchy.ChangeParent(go, this.gameObject, false);
             go.transform.localScale = Vector3.one;
@@ -1039,7 +1039,7 @@ public class UIHandler : MonoBehaviour {
         if (this.endTimeCountDown == null)
         {
             this.countdown = countdown;
-            this.endTimeCountDown = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/EndTimeCountDown"));
+            this.endTimeCountDown = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/EndTimeCountDown"));
             GameObject_Hierarchy.ChangeParent(endTimeCountDown, this.gameObject, false);
             endTimeCountDown.GetComponent<UILabel>().text = countdown.ToString();
 
@@ -1117,7 +1117,7 @@ public class UIHandler : MonoBehaviour {
         }
         else
         {
-            go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillArrowHint"));
+            go = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/SkillArrowHint"));
             go.name = "AutoArrowHint";
             GameObject_Hierarchy.ChangeParent(go, this.auto, false);
             go.transform.localScale = Vector3.one;

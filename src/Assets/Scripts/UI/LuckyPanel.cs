@@ -40,7 +40,7 @@ public class LuckyPanel : BasePanel
     {
         GameObject shadow = GameObjectVisitor.FindChild(gameObject,"Shadow");
 
-        treasureani = GameObject_Instantiate.Instantiate( AssetManager.instance.LoadAsset ("UI/treasureani_"+currentfield.ToString()) );
+        treasureani = GameObject.Instantiate( AssetManager.instance.LoadAsset ("UI/treasureani_"+currentfield.ToString()) );
         treasureani.GetComponent<RenderQueueManipulator>().reference = shadow.GetComponent<UISprite>();
         GameObject_Hierarchy.ChangeParent(treasureani,shadow,false);
         treasureani.transform.localPosition = Vector3.zero;

@@ -136,7 +136,7 @@ public class MailBoxPanel : BasePanel
             }
             else
             {
-                item = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/MailItem"));
+                item = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/MailItem"));
                 grid.AddChild(item.transform,count);
                 item.transform.localPosition = Vector3.zero;
                 item.transform.localScale = Vector3.one;

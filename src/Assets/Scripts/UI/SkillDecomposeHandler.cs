@@ -229,7 +229,7 @@ public class SkillDecomposeHandler:InventoryPanel {
     }
     void addToGrid(SkillFactory.SkillID skillid, UIGrid grid, int index)    // temporary,add skill to the scrollview manually.
     {
-        GameObject go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/SkillItem")) as GameObject;
+        GameObject go = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/SkillItem")) as GameObject;
         PELVELIASkillConfig skillconfig = ConfigManager.instance.GetSkillConfigBySkillID((int)skillid);
         GameObjectVisitor.FindChild(go, "Icon").GetComponent<UISprite>().spriteName = skillconfig.iconname;
         GameObjectVisitor.FindChild(go, "Label").GetComponent<UILabel>().text = skillconfig.name;

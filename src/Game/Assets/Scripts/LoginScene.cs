@@ -44,7 +44,7 @@ public class LoginScene : MonoBehaviour
         }
         logininfo = ret;
         serverlist = new List<PELVELIAServerInfo>(JsonReader.Deserialize<PELVELIAServerInfo[]>(ret.servers));
-        GameObject panel = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/SelectServerPanel"));
+        GameObject panel = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/SelectServerPanel"));
         panel.name = "SelectServerPanel";
         panel.ChangeParent(gameObject, false);
         panel.GetComponent<SelectServerPanel>().SetInfo(serverlist[0].name, serverlist, EnterServer);

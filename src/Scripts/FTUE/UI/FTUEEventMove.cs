@@ -38,7 +38,7 @@ public class FTUEEventMove : FTUEEvent
     public override void Start()
     {
         base.Start();
-        fx = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/Speedbuff_mihuazhu"));
+        fx = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/Speedbuff_mihuazhu"));
         GameObject_Hierarchy.ChangeParent(fx, FTUELogic.instance.gameObject, false);
         fx.transform.localPosition = new Vector3(0,8,0);
     }

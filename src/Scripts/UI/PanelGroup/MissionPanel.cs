@@ -153,7 +153,7 @@ public class MissionPanel : BasePanel
 			else
 			{
 				GameObject baseItem = AssetManager.instance.LoadAsset("UI/MissionContentItem");
-				GameObject item = GameObject_Instantiate.Instantiate(baseItem);
+				GameObject item = GameObject.Instantiate(baseItem);
 				grid.AddChild(item.transform); 
 				item.transform.localScale = Vector3.one;
 				FillupItem(item, cfgManager.GetEventConfigByID(int.Parse(kvp.Key)), kvp.Value);
@@ -194,7 +194,7 @@ public class MissionPanel : BasePanel
 			}
 			else
 			{
-				GameObject item = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/MissionContentItem"));
+				GameObject item = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/MissionContentItem"));
 				grid.AddChild(item.transform);
 				item.transform.localScale = Vector3.one;
 				FillupItem(item, questConfig, kvp.Value);

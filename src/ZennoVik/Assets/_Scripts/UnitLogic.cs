@@ -1305,7 +1305,7 @@ public class UnitLogic : MonoBehaviour
     {
         RemoveMagnet();
 
-        GameObject obj = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/Magnet"));
+        GameObject obj = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/Magnet"));
         obj.name = "magnet";
         GameObject_Hierarchy.ChangeParent(obj, gameObject, false);
         obj.GetComponent<Magnet>().target = gameObject.transform;
@@ -1442,10 +1442,10 @@ public class UnitLogic : MonoBehaviour
         zombie_add_speed = 0;
         CalSpeedX();
 
-        characterStamp = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/StampEffect"));
+        characterStamp = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/StampEffect"));
         GameObject_Hierarchy.ChangeParent(characterStamp, LevelManager.instance.defaultroot, false);
 
-        characterRun = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/RunEffect"));
+        characterRun = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/RunEffect"));
         GameObject_Hierarchy.ChangeParent(characterRun, gameObject, false);
         characterRun.transform.localPosition = new Vector3(-6, 10, -10);
         characterRun.transform.localScale = new Vector3(0.5f, 0.5f, 1);
@@ -1467,7 +1467,7 @@ public class UnitLogic : MonoBehaviour
             effectContainer.transform.localPosition = Vector3.zero;
         }
 
-        particle_speed_level = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/SpeedLevel"));
+        particle_speed_level = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/SpeedLevel"));
         GameObject_Hierarchy.ChangeParent(particle_speed_level, gameObject, false);
         particle_speed_level.transform.localPosition = new Vector3(-2f, 5, 50);
         particle_speed_level.transform.localScale = Vector3.one;
@@ -2020,7 +2020,7 @@ public class UnitLogic : MonoBehaviour
 		set
         {
 			bRemoved = value;
-            GameObject obj = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/ConnectionLostTip"));
+            GameObject obj = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/ConnectionLostTip"));
             GameObject_Hierarchy.ChangeParent(obj, gameObject, false);
             obj.transform.localScale = Vector3.one;
             obj.transform.localPosition = new Vector3(2, 24, 0);

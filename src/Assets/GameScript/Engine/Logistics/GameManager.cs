@@ -159,9 +159,9 @@ public class GameManager : MonoBehaviour
         this.CalPlayerIndex();
         UIManager.instance.StartGame();
 
-        startindicator = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Levels/StartIndicator"));
+        startindicator = GameObject.Instantiate(AssetManager.instance.LoadAsset("Levels/StartIndicator"));
         startindicator.transform.localPosition = new Vector3(30, 0, 150);
-        GameObject endindicator = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Levels/EndIndicator"));
+        GameObject endindicator = GameObject.Instantiate(AssetManager.instance.LoadAsset("Levels/EndIndicator"));
         endindicator.transform.localPosition = new Vector3(levelconfig.distance, 0, 200);
         stats_dietimes = 0;
         stats_rushtimes = 0;
@@ -240,9 +240,9 @@ public class GameManager : MonoBehaviour
 
     private void LoadLevelForFTUE()
     {
-        GameObject startindicator = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Levels/StartIndicator"));
+        GameObject startindicator = GameObject.Instantiate(AssetManager.instance.LoadAsset("Levels/StartIndicator"));
         startindicator.transform.localPosition = new Vector3(30, 0, 150);
-        GameObject endindicator = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Levels/EndIndicator"));
+        GameObject endindicator = GameObject.Instantiate(AssetManager.instance.LoadAsset("Levels/EndIndicator"));
         endindicator.transform.localPosition = new Vector3(levelconfig.distance, 0, 200);
         DelayExecute.Perform(countdowntime, () =>
         {
@@ -408,7 +408,7 @@ public class GameManager : MonoBehaviour
 
         if (rewardstar > 0)
         {
-            GameObject colorpaper = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/colorpaper"));
+            GameObject colorpaper = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/colorpaper"));
             colorpaper.transform.localPosition = Camera.main.transform.position;
             colorpaper.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
         }

@@ -155,7 +155,7 @@ public class PayPanel : BasePanel
 		string msg = ConfigManager.instance.GetMessageByKey ("VIPDETIAL" + this.privVIP);
 		string[] msglist = msg.Split ('#');
 		for (int i =0; i< msglist.Length; i++) {
-			GameObject item = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/PrivItem"));
+			GameObject item = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/PrivItem"));
 			GameObjectVisitor.FindChild(item, "Label").GetComponent<UILabel>().text = msglist[i];
 			privItemGrid.AddChild(item.transform, i);
 			item.transform.localScale = Vector3.one;

@@ -119,7 +119,7 @@ public class NPCManager
 		float divide = 1.0f;
 		int playerid = npclist.Count + 1;
 
-		GameObject gopath = GameObject_Instantiate.Instantiate (AssetManager.instance.LoadAsset ("NPC"));
+		GameObject gopath = GameObject.Instantiate (AssetManager.instance.LoadAsset ("NPC"));
 		gopath.transform.position = new Vector3 (-100, UnitLogic.yOriginPos, 50);
 
 		PELVELIACardConfig cardconfig = ConfigManager.instance.GetCardConfigByID (cardid);
@@ -136,7 +136,7 @@ public class NPCManager
 		npclogic.UpdateProperties (equip);
 
 		//角色动画
-		GameObject goanimation = GameObject_Instantiate.Instantiate (AssetManager.instance.LoadAsset ("Character/" + cardconfig.animation));
+		GameObject goanimation = GameObject.Instantiate (AssetManager.instance.LoadAsset ("Character/" + cardconfig.animation));
 		goanimation.name = cardconfig.animation;
 		Vector3 animationpos = goanimation.transform.localPosition;
 		GameObject_Hierarchy.ChangeParent (goanimation, gopath, false);
@@ -210,7 +210,7 @@ public class NPCManager
 		float distance = npcconfig.distance;
 
 
-		GameObject gopath = GameObject_Instantiate.Instantiate (AssetManager.instance.LoadAsset ("NPC"));
+		GameObject gopath = GameObject.Instantiate (AssetManager.instance.LoadAsset ("NPC"));
 		gopath.transform.position = new Vector3 (10 * index, UnitLogic.yOriginPos, 50);
 
 		NPCLogic npclogic = gopath.AddComponent<NPCLogic> ();
@@ -246,7 +246,7 @@ public class NPCManager
 		npclogic.cardid = npcconfig.cardid;
 		npclogic.advancedlevel = npcconfig.advancedlevel;
 		//角色动画
-		GameObject goanimation = GameObject_Instantiate.Instantiate (AssetManager.instance.LoadAsset ("Character/" + npclogic.characteranimation));
+		GameObject goanimation = GameObject.Instantiate (AssetManager.instance.LoadAsset ("Character/" + npclogic.characteranimation));
 		goanimation.name = npclogic.characteranimation;
 		Vector3 animationpos = goanimation.transform.localPosition;
 		GameObject_Hierarchy.ChangeParent (goanimation, gopath, false);

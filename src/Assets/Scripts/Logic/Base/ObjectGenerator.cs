@@ -30,7 +30,7 @@ public class ObjectGenerator
     public void LoadData(string startobjectname, string[] objectnamelist)
     {
         if (startobjectname.Length > 0) {
-            startobject = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset(prefix + startobjectname));
+            startobject = GameObject.Instantiate(AssetManager.instance.LoadAsset(prefix + startobjectname));
             GameObject_Hierarchy.ChangeParent(startobject, parent, false);
             startobject.transform.position = new Vector3(0, 0, zpos);
         }
@@ -38,7 +38,7 @@ public class ObjectGenerator
         int len = objectnamelist.Length;
         for (int i = 0; i < generatecount; i++) {
             
-            GameObject newobject = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset(prefix + objectnamelist[i % len]));
+            GameObject newobject = GameObject.Instantiate(AssetManager.instance.LoadAsset(prefix + objectnamelist[i % len]));
             if (newobject == null) {
                 Debug.Log("Fail To Load: " + prefix + objectnamelist[i % len]);
             }
@@ -51,14 +51,14 @@ public class ObjectGenerator
     public void LoadRandomData(string startobjectname, string[] objectnamelist)
     {
         if (startobjectname.Length > 0) {
-            startobject = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset(prefix + startobjectname));
+            startobject = GameObject.Instantiate(AssetManager.instance.LoadAsset(prefix + startobjectname));
             GameObject_Hierarchy.ChangeParent(startobject, parent, false);
             startobject.transform.position = new Vector3(0, 0, zpos);
         }
 
         int len = objectnamelist.Length;
         for (int i = 0; i < len; i++) {
-            GameObject newobject = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset(prefix + objectnamelist[i % len]));
+            GameObject newobject = GameObject.Instantiate(AssetManager.instance.LoadAsset(prefix + objectnamelist[i % len]));
             if (newobject == null) {
                 Debug.Log("Fail To Load: " + prefix + objectnamelist[i % len]);
             }
@@ -79,7 +79,7 @@ public class ObjectGenerator
     public void LoadLadderRandomData(string startobjectname, string[] objectnamelist)
     {
         if (startobjectname.Length > 0) {
-            startobject = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset(prefix + startobjectname));
+            startobject = GameObject.Instantiate(AssetManager.instance.LoadAsset(prefix + startobjectname));
             GameObject_Hierarchy.ChangeParent(startobject, parent, false);
             startobject.transform.position = new Vector3(0, 0, zpos);
         }
@@ -88,7 +88,7 @@ public class ObjectGenerator
         
         for (int i = 0; i < generatecount; i++) {
             
-            GameObject newobject = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset(prefix + objectnamelist[i % generatecount]));
+            GameObject newobject = GameObject.Instantiate(AssetManager.instance.LoadAsset(prefix + objectnamelist[i % generatecount]));
             if (newobject == null) {
                 Debug.Log("Fail To Load: " + prefix + objectnamelist[i % len]);
             }
@@ -99,7 +99,7 @@ public class ObjectGenerator
         
         for (int i = generatecount; i < 24; i++) {
             int index = i % generatecount + generatecount;
-            GameObject newobject1 = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset(prefix + objectnamelist[index]));
+            GameObject newobject1 = GameObject.Instantiate(AssetManager.instance.LoadAsset(prefix + objectnamelist[index]));
             if (newobject1 == null) {
                 Debug.Log("Fail To Load: " + prefix + objectnamelist[i % len]);
             }
@@ -112,7 +112,7 @@ public class ObjectGenerator
         
         for (int i = 24; i < 36; i++) {
             int index = i % generatecount + 24;
-            GameObject newobject2 = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset(prefix + objectnamelist[index]));
+            GameObject newobject2 = GameObject.Instantiate(AssetManager.instance.LoadAsset(prefix + objectnamelist[index]));
             if (newobject2 == null) {
                 Debug.Log("Fail To Load: " + prefix + objectnamelist[i % len]);
             }
@@ -160,7 +160,7 @@ public class ObjectGenerator
 
     public void LoadEndObject(string endobjectname, float xpos)
     {
-        GameObject newobject = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset(prefix + endobjectname));
+        GameObject newobject = GameObject.Instantiate(AssetManager.instance.LoadAsset(prefix + endobjectname));
         GameObject_Hierarchy.ChangeParent(newobject, parent, false);
         newobject.transform.position = new Vector3(xpos, 0, zpos);
     }

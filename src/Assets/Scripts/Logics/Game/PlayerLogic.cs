@@ -22,17 +22,17 @@ public class PlayerLogic : PlayerLogicBase
 				instance = this;
 				trail = gameObject.GetComponent<TrailRenderer> ();
 
-				tracedSkillTip = GameObject_Instantiate.Instantiate (AssetManager.instance.LoadAsset ("Objects/SkillTip"));
+				tracedSkillTip = GameObject.Instantiate (AssetManager.instance.LoadAsset ("Objects/SkillTip"));
 				GameObject_Hierarchy.ChangeParent (tracedSkillTip, gameObject, false);
 				tracedSkillTip.transform.localPosition = new Vector3 (2, 28, 0);
 				tracedSkillTip.SetActive (false);
 				
-				rankTip = GameObject_Instantiate.Instantiate (AssetManager.instance.LoadAsset ("Objects/RankTip"));
+				rankTip = GameObject.Instantiate (AssetManager.instance.LoadAsset ("Objects/RankTip"));
 				GameObject_Hierarchy.ChangeParent (rankTip, gameObject, false);
 				rankTip.transform.localPosition = new Vector3 (2, 24, 0);
 				rankTip.SetActive (false);
 
-				GameObject lc = GameObject_Instantiate.Instantiate (AssetManager.instance.LoadAsset ("Objects/LightCircle"));
+				GameObject lc = GameObject.Instantiate (AssetManager.instance.LoadAsset ("Objects/LightCircle"));
 				lc.name = "lightCircle";
 				GameObject_Hierarchy.ChangeParent (lc, gameObject, false);
 				lc.transform.localPosition = new Vector3 (-2, 1, 50);
@@ -126,7 +126,7 @@ public class PlayerLogic : PlayerLogicBase
 						particle.SetActive (false);
 				} else if (speed.x > 120) {
 						if (particle == null) {
-								particle = GameObject_Instantiate.Instantiate (AssetManager.instance.LoadAsset ("Objects/Particle_Speed_Flash"));
+								particle = GameObject.Instantiate (AssetManager.instance.LoadAsset ("Objects/Particle_Speed_Flash"));
 								particle.name = "Particle_Speed_Flash";
 								GameObject_Hierarchy.ChangeParent (particle, UICamera.mainCamera.gameObject, false);
 								particle.transform.localPosition = Vector3.zero;
@@ -370,7 +370,7 @@ public class PlayerLogic : PlayerLogicBase
 				cardid = cardconfig.id;
 				advancedlevel = userData.advancedlevellist [userData.curcardindex];
 				string path = cardconfig.animation;
-				GameObject character = GameObject_Instantiate.Instantiate (AssetManager.instance.LoadAsset ("Character/" + path));
+				GameObject character = GameObject.Instantiate (AssetManager.instance.LoadAsset ("Character/" + path));
 				character.name = path;
 				Vector3 v3 = character.transform.localPosition;
 				GameObject_Hierarchy.ChangeParent (character, gameObject, false);

@@ -100,7 +100,7 @@ public class ShortcutsHelper
         GameObject go = GameObjectVisitor.FindChild(p.gameObject, pname);
         if (go == null) 
         {
-            go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/" + pname));
+            go = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/" + pname));
             GameObject_Hierarchy.ChangeParent(go, p.gameObject, false);
             go.transform.localPosition = pos;
             go.transform.localScale = Vector3.one;

@@ -444,7 +444,7 @@ public class InventoryPanel : BasePanel {
 		GameObject item;
 		if(enable){
 			if(isNew){
-				item = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset(prefabName));
+				item = GameObject.Instantiate(AssetManager.instance.LoadAsset(prefabName));
 				if(prefabName == "UI/InventoryItem"){
 					UIHelper.AddIconPrefab(GameObjectVisitor.FindChild(item, "Sprite"), true);
 				} else if(prefabName == "UI/SmithyItem"){

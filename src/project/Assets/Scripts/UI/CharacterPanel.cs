@@ -44,7 +44,7 @@ public class CharacterPanel : BasePanel
 		togglelist = gameObject.GetComponentsInChildren<UIToggle> ();
 		gameObject.GetComponentInChildren<CharacterListHandler> ().SetCallBack (OnCharacterClick);
 		
-		talentTip = GameObject_Instantiate.Instantiate (AssetManager.instance.LoadAsset ("UI/TalentTip"));
+		talentTip = GameObject.Instantiate (AssetManager.instance.LoadAsset ("UI/TalentTip"));
 		GameObject_Hierarchy.ChangeParent (talentTip, gameObject, false);
 		talentTip.transform.localPosition = Vector3.zero;
 		talentTip.transform.localScale = Vector3.one;

@@ -139,7 +139,7 @@ public class GuildPanelInGuild : MonoBehaviour
         }
         else
         {
-            memberItem = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/GuildMemberItem")) as GameObject;
+            memberItem = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/GuildMemberItem")) as GameObject;
             grid.AddChild(memberItem.transform);
             memberItem.transform.localScale = Vector3.one;
             UIEventListener.Get(memberItem).onClick = OnGuildChatToOthersClicked;
@@ -268,7 +268,7 @@ public class GuildPanelInGuild : MonoBehaviour
         }
         else
         {
-            itemGO = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/GuildApplyItem")) as GameObject;
+            itemGO = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/GuildApplyItem")) as GameObject;
             UIEventListener.Get(itemGO).onClick = OnApplyItemClicked;
             grid.AddChild(itemGO.transform);
             itemGO.transform.localScale = Vector3.one;
@@ -331,7 +331,7 @@ public class GuildPanelInGuild : MonoBehaviour
         }
         else
         {
-            memberItem = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/GuildManageMemberItem")) as GameObject;
+            memberItem = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/GuildManageMemberItem")) as GameObject;
             grid.AddChild(memberItem.transform);
             memberItem.transform.localScale = Vector3.one;
             UIEventListener.Get(memberItem).onClick = OnInGuildMemberClicked;
@@ -686,7 +686,7 @@ public class GuildPanelInGuild : MonoBehaviour
     void LoadApplyResutText(int order, int uid, bool success)
     {
         //Create ApplyResultLabel
-        GameObject applyres = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/ApplyResultLabel")) as GameObject;
+        GameObject applyres = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/ApplyResultLabel")) as GameObject;
         GameObject_Hierarchy.ChangeParent(applyres, GameObjectVisitor.FindChild(gameObject, "TextPanel"), false);
         applyres.transform.localScale = Vector3.one;
         applyres.SetActive(true);

@@ -175,7 +175,7 @@ public class ChatPanel : BasePanel {
         {
             for (int i = itemCount; i < curchatmsglist.Count; i++)
             {
-                GameObject newitem = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset(prefabName));
+                GameObject newitem = GameObject.Instantiate(AssetManager.instance.LoadAsset(prefabName));
 				grid.AddChild(newitem.transform);
                 newitem.transform.localScale = Vector3.one;
                 UpdateItem(newitem, curchatmsglist[i]);

@@ -100,7 +100,7 @@ public class ShopSkillRecycle : MonoBehaviour
             var config = configManager.GetItemConfigByItemID(int.Parse(item.Key));
             if (curentquality != 0 && config.quality != (int)curentquality)
                 continue;
-            GameObject obj = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/ShopItem"));
+            GameObject obj = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/ShopItem"));
             grid.AddChild(obj.transform);
             count++;
             ciShu++;

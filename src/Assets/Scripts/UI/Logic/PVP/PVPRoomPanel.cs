@@ -111,7 +111,7 @@ public class PVPRoomPanel : MonoBehaviour, INotificationHandler<RoomDidCreate>, 
 			{
 				// create
 				GameObject prefab = AssetManager.instance.LoadAsset("UI/PvpRoomItem");
-				GameObject item = GameObject_Instantiate.Instantiate(prefab) as GameObject;
+				GameObject item = GameObject.Instantiate(prefab) as GameObject;
 				grid.AddChild(item.transform);
 				item.SetActive(true);
 				item.transform.localScale = Vector3.one;

@@ -112,7 +112,7 @@ public class UnitStateHitAnimation : UnitStateBase
             GameObject_Hierarchy.ChangeParent(group, npcContainer, false);
             group.transform.localScale = Vector3.one;
             UpdatePosition(group, index);
-            GameObject hitcharacter = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/HitCharacter"));
+            GameObject hitcharacter = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/HitCharacter"));
             hitcharacter.name = target.characteranimation;
             GameObject_Hierarchy.ChangeParent(hitcharacter, group, false);
             hitcharacter.transform.localPosition = Vector3.zero;

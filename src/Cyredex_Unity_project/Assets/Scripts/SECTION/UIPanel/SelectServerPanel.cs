@@ -22,7 +22,7 @@ public class SelectServerPanel : MonoBehaviour {
 		GameObjectVisitor.FindChild(gameObject, "CurServerName").GetComponent<UILabel>().text = curserver;
 		UIGrid grid = GameObjectVisitor.FindChild(gameObject, "Grid").GetComponent<UIGrid>();
 		foreach (var item in serverlist) {
-			GameObject itemobj = Util.Instantiate(AssetManager.instance.LoadAsset("UI/ServerinfoItem")) as GameObject;
+			GameObject itemobj = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/ServerinfoItem")) as GameObject;
 			grid.AddChild(itemobj.transform);
 			itemobj.transform.localScale = Vector3.one;
 			itemobj.transform.localPosition = Vector3.zero;

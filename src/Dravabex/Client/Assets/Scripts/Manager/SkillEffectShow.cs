@@ -26,7 +26,7 @@ public class SkillEffectShow : MonoBehaviour {
 		originAttackerCenterPos = new Vector3(19 + dealtX, -18 + dealtY, 50);
 		deltaPos = new Vector3(0, originDefenderPos.y - originAttackerPos.y, 0);
 		
-		attacker = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Character/mihuazhu")) as GameObject;
+		attacker = GameObject.Instantiate(AssetManager.instance.LoadAsset("Character/mihuazhu")) as GameObject;
 		attacker.name = "mihuazhu";
 		attacker.ChangeParent(gameObject, false);
 		attacker.transform.localPosition = originAttackerPos;
@@ -86,7 +86,7 @@ public class SkillEffectShow : MonoBehaviour {
 	private void PlayStunAnimation() {
 		GameObject stun = defender.FindChild("Stun");
 		if (stun == null) {
-			stun = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/Stun")) as GameObject;
+			stun = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/Stun")) as GameObject;
 			stun.name = "Stun";
 			stun.ChangeParent(defender, false);
 			stun.transform.localPosition = new Vector3(0.25f, 2.3f, 0);
@@ -106,7 +106,7 @@ public class SkillEffectShow : MonoBehaviour {
 			int srole = i % 2;
 			float ypos = (srole == 0) ? 2 : 0.5f;
 			float zpos = ypos;
-			GameObject go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/Crow")) as GameObject;
+			GameObject go = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/Crow")) as GameObject;
 			go.ChangeParent(attacker, false);
 			go.transform.localPosition = new Vector3(xpos, zpos, -5);
 			go.transform.localScale = Vector3.one;
@@ -137,7 +137,7 @@ public class SkillEffectShow : MonoBehaviour {
 	}
 
 	private void DivideToTwo() {
-		GameObject divideplayer = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Character/mihuazhu")) as GameObject;
+		GameObject divideplayer = GameObject.Instantiate(AssetManager.instance.LoadAsset("Character/mihuazhu")) as GameObject;
 		divideplayer.name = "divideplayer";
 		divideplayer.ChangeParent(gameObject, false);
 		divideplayer.transform.localPosition = originAttackerPos;
@@ -690,7 +690,7 @@ public class SkillEffectShow : MonoBehaviour {
 			ResetPosition();
 			GameObject go = attackeffect;
 			GameObject.Destroy(go);
-			attackeffect = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/" + info.attackname)) as GameObject;
+			attackeffect = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/" + info.attackname)) as GameObject;
 			attackeffect.name = info.attackname;
 			attackeffect.ChangeParent(gameObject, false);
 			attackeffect.transform.localPosition = info.attackpos;
@@ -701,7 +701,7 @@ public class SkillEffectShow : MonoBehaviour {
 				GameObject.Destroy(go);
 			}
 			if (info.defendname != null) {
-				defendeffect = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/" + info.defendname)) as GameObject;
+				defendeffect = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/" + info.defendname)) as GameObject;
 				defendeffect.name = info.defendname;
 				defendeffect.ChangeParent(gameObject, false);
 				defendeffect.transform.localPosition = info.defendpos;

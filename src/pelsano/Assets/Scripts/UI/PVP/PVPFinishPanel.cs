@@ -58,7 +58,7 @@ public class PVPFinishPanel : MonoBehaviour
 	{
 		JSCPVPLoot endpvpgroup = ConfigManager.instance.GetPVPLootInfoByID(newgroup);		
 		if(delta > 0) {
-			GameObject go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/PVPGroupLevelUpPanel"));
+			GameObject go = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/PVPGroupLevelUpPanel"));
 			GameObject_Hierarchy.ChangeParent(go, gameObject, false);
             go.transform.localScale = Vector3.one;
             go.transform.localPosition = Vector3.zero;
@@ -76,7 +76,7 @@ public class PVPFinishPanel : MonoBehaviour
 			GameObjectVisitor.FindChild(go, "reputationvalue").GetComponent<UILabel>().text = "+" + endpvpgroup.dailyreputation.ToString();
 		}
 		else {
-			GameObject go1 = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/PVPGroupLevelDownPanel"));
+			GameObject go1 = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/PVPGroupLevelDownPanel"));
 			GameObject_Hierarchy.ChangeParent(go1, gameObject, false);
             go1.transform.localScale = Vector3.one;
             go1.transform.localPosition = Vector3.zero;

@@ -37,7 +37,7 @@ public class HelperObjectPool
             template = AssetManager.instance.LoadAsset("Objects/" + name);
             templates[name] = template;
         }
-        GameObject go = GameObject_Instantiate.Instantiate(template);
+        GameObject go = GameObject.Instantiate(template);
         go.name = name;
         go.SetActive(true);
         return go;

@@ -84,7 +84,7 @@ public class CreateRoomPanel : MonoBehaviour {
         UIGrid grid = GameObjectVisitor.FindChild(gameObject, "Grid").GetComponent<UIGrid>();
         for (int i = 0; i < 8; i++)
         {
-            GameObject levelitem = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/RoomLevelItem"));
+            GameObject levelitem = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/RoomLevelItem"));
 			grid.AddChild(levelitem.transform);
             levelitem.transform.localScale = Vector3.one;
             levelitem.name = levels[i];
