@@ -13,9 +13,9 @@ public class MonsterBase : TerrainBase
     protected void ParseValue(string config)
     {
         string[] values = config.Split(',');
-        hp = float.Parse(values[0]);
-        value1 = float.Parse(values[1]);
-        value2 = float.Parse(values[2]);
+        hp = float.Parse(values[0], System.Globalization.CultureInfo.InvariantCulture);
+        value1 = float.Parse(values[1], System.Globalization.CultureInfo.InvariantCulture);
+        value2 = float.Parse(values[2], System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public virtual void Peak()
@@ -57,7 +57,7 @@ public class MonsterBase : TerrainBase
         GameObject label = GameObjectVisitor.FindChild(gameObject, "EffectLabel");
         if (label == null)
         {
-            label = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/EffectLabel"));
+            label = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/EffectLabel"));
             label.name = "EffectLabel";
             GameObject_Hierarchy.ChangeParent(label, gameObject, false);
             label.transform.localPosition = new Vector3(0, 10, -20);

@@ -57,7 +57,7 @@ public class RankingPanel : MonoBehaviour {
 		
 	}
 	void scrollviewXia(GameObject go){
-		if((_index<-(ciShu-6))||ciShu<=6){
+		if((_index<=-(ciShu-6))||ciShu<=6){
 			return;
 		}
 		_index --;
@@ -133,6 +133,8 @@ public class RankingPanel : MonoBehaviour {
 		MainUIManager.instance.ShowIndicatorPanel(true);
 		ActionParamRTPVPLeaderboard param = new ActionParamRTPVPLeaderboard();
 		NetClient.instance.Post<PELVELIALeaderboardData[]>(param, (status, leadboardlist) => {
+			ciShu = 0;
+			_index = 0;
 			MainUIManager.instance.ShowIndicatorPanel(false);
 			if(status != 0) return;
 			UpdateLeadBoardData(leadboardlist, RankType.PVPScore);
@@ -154,6 +156,8 @@ public class RankingPanel : MonoBehaviour {
 		ActionParamLeadboard param = new ActionParamLeadboard();
         param.leaderboardtype = ActionParamLeadboard.LeaderboardType.LadderPermanent; 
 		NetClient.instance.Post<PELVELIALeaderboardData[]>(param, (status, leadboardlist) => {
+			ciShu = 0;
+			_index = 0;
 			MainUIManager.instance.ShowIndicatorPanel(false);
 			if(status != 0) return;
 			UpdateLeadBoardData(leadboardlist, RankType.LadderPermanent);
@@ -253,7 +257,7 @@ public class RankingPanel : MonoBehaviour {
 			while (index < leadboardlist.Length)
 			{
 				ciShu++;
-				var go = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/RankingItem"));
+				var go = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/RankingItem"));
 				grid.AddChild(go.transform);
                 go.transform.localScale = Vector3.one;
 				FillupItemData(go, leadboardlist[index], index, type == RankType.Ladder);

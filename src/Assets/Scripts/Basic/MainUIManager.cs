@@ -155,7 +155,10 @@ public class MainUIManager : MonoBehaviour
         go.SetActive(bShow);
         
         if (bShow == true)
-            showpanellist.Add(go);
+        {
+            if (showpanellist.Contains(go) == false)
+                showpanellist.Add(go);
+        }
         else
             showpanellist.Remove(go);
 
@@ -264,7 +267,7 @@ public class MainUIManager : MonoBehaviour
         else
         {
             GameObject prefab = AssetManager.instance.LoadAsset("UI/" + name.ToString()) as GameObject;
-            GameObject go = GameObject_Instantiate.Instantiate(prefab);
+            GameObject go = GameObject.Instantiate(prefab);
             go.name = name.ToString();
             GameObject_Hierarchy.ChangeParent(go, uicamera, false);
             go.SetActive(show);

@@ -103,7 +103,7 @@ public class FTUELogic : MonoBehaviour
 				userdata.UpdateData(UserData.UpdateType.Coin, res.coin, false);
 				userdata.UpdateData(UserData.UpdateType.SkillPoint, res.skillpoint, false);
 				userdata.UpdateData(UserData.UpdateType.Energy, res.energy, false);
-				userdata.UpdateData(UserData.UpdateType.Exp, res.coin, false);            
+				userdata.UpdateData(UserData.UpdateType.Exp, res.exp, false);            
 				userdata.UpdateData(UserData.UpdateType.Level, res.level, false);   
 				userdata.UpdateData(UserData.UpdateType.DailyLevelCount, res.dailylevelcount);
 				userdata.UpdateData(UserData.UpdateType.Inventory, res.inventory);
@@ -129,7 +129,7 @@ public class FTUELogic : MonoBehaviour
 			return ;
 		}
 		DelayExecute.Perform(2.0f, ()=> {
-			var prefab = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/LevelUpPanel"));
+			var prefab = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/LevelUpPanel"));
 			GameObject_Hierarchy.ChangeParent(prefab, FTUEUI.instance.gameObject.transform.GetChild(0).gameObject, false);
 			prefab.transform.localScale = Vector3.one;
 			prefab.transform.localPosition = Vector3.zero;
@@ -182,7 +182,7 @@ public class FTUELogic : MonoBehaviour
 	public GameObject GetAsset(string name)
 	{
 		if (objectdict.ContainsKey(name) == false) {
-			objectdict[name] = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("Objects/" + name));
+			objectdict[name] = GameObject.Instantiate(AssetManager.instance.LoadAsset("Objects/" + name));
 		}
 		return objectdict[name];
 	}

@@ -94,12 +94,13 @@ public class ShopSkillRecycle : MonoBehaviour
         GameObjectVisitor.RemoveAllChildren(grid.gameObject);
         var configManager = ConfigManager.instance;
         int count = 0;
+        ciShu = 0;
         foreach (KeyValuePair<string, string> item in itemdict)
         {
             var config = configManager.GetItemConfigByItemID(int.Parse(item.Key));
             if (curentquality != 0 && config.quality != (int)curentquality)
                 continue;
-            GameObject obj = GameObject_Instantiate.Instantiate(AssetManager.instance.LoadAsset("UI/ShopItem"));
+            GameObject obj = GameObject.Instantiate(AssetManager.instance.LoadAsset("UI/ShopItem"));
             grid.AddChild(obj.transform);
             count++;
             ciShu++;
@@ -168,6 +169,7 @@ public class ShopSkillRecycle : MonoBehaviour
         {
             if (success != 0)
             {
+                MainUIManager.instance.ShowIndicatorPanel(false);
                 return;
             }
             UserData.instance.UpdateData(UserData.UpdateType.PurchaseCount, ret.purchasecount);
@@ -179,6 +181,7 @@ public class ShopSkillRecycle : MonoBehaviour
             {
                 if (status != 0)
                 {
+                    MainUIManager.instance.ShowIndicatorPanel(false);
                     return;
                 }
                 itemdict = JsonReader.Deserialize<Dictionary<string, string>>(rret);
@@ -224,7 +227,13 @@ public class ShopSkillRecycle : MonoBehaviour
         { 
             refreshtimelabel = GameObjectVisitor.FindChild(gameObject, "RefreshTimeCount").GetComponent<UILabel>();
         }
-        refreshtimelabel.text = new DateTime((refreshtime - DateTime.Now).Ticks + UserData.instance.serverclientdaltatime).ToString("HH:mm:ss");
+        DateTime now = DateTime.Now;
+        refreshtime = new DateTime(now.Year, now.Month, now.Day, 23, 59, 59);
+        if (refreshtime < now)
+        {
+            refreshtime = refreshtime.AddDays(1);
+        }
+        refreshtimelabel.text = new DateTime((refreshtime - now).Ticks + UserData.instance.serverclientdaltatime).ToString("HH:mm:ss");
     }
 
     void OnClickGotoSkillRecycle(GameObject go)
