@@ -227,13 +227,11 @@ public class ShopSkillRecycle : MonoBehaviour
         { 
             refreshtimelabel = GameObjectVisitor.FindChild(gameObject, "RefreshTimeCount").GetComponent<UILabel>();
         }
-        DateTime now = DateTime.Now;
-        refreshtime = new DateTime(now.Year, now.Month, now.Day, 23, 59, 59);
-        if (refreshtime < now)
+        while (refreshtime < DateTime.Now)
         {
             refreshtime = refreshtime.AddDays(1);
         }
-        refreshtimelabel.text = new DateTime((refreshtime - now).Ticks + UserData.instance.serverclientdaltatime).ToString("HH:mm:ss");
+        refreshtimelabel.text = new DateTime((refreshtime - DateTime.Now).Ticks + UserData.instance.serverclientdaltatime).ToString("HH:mm:ss");
     }
 
     void OnClickGotoSkillRecycle(GameObject go)
