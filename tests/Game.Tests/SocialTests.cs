@@ -172,12 +172,14 @@ public class SocialTests
             game.Until(() => game.Find("ItemConfirmPanel") != null);
             Assert.Equal("X1000", game.Label("ItemConfirmPanel/Value"));
             Assert.Null(game.Find("MailGrid/1"));
+            game.Until(() => game.Find("ItemConfirmPanel") == null);
 
             game.Click("MailGrid/2");
             Assert.Equal("Guilds open at level 18.", game.Label("MailBoxPanel/MailContent"));
             game.Click("MailBoxPanel/DeleteButton");
             game.Until(() => game.Find("MailGrid/2") == null);
             Assert.Null(game.Find("MailBoxPanel/MailGroup"));
+            Assert.Null(game.Find("ItemConfirmPanel"));
         }
     }
 

@@ -580,7 +580,7 @@ public class UnitLogic : MonoBehaviour
         {
             foreach (var item in st.otherlist)
             {
-                item.AddState(state);
+                item.AddState(state.Copy());
             }
         }
 	}

@@ -311,7 +311,8 @@ public class MailBoxPanel : BasePanel
             mailgroup.SetActive(false);
             deletebutton.SetActive(false);
             getbutton.SetActive(false);
-            ShowItemConfirmPanel(rewardItem);
+            if( button == getbutton )
+                ShowItemConfirmPanel(rewardItem);
         });
     }
 	

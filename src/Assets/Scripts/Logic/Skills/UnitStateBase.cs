@@ -51,6 +51,11 @@ public abstract class UnitStateBase
 	}
 
 	public virtual void UpdatePosition(Vector3 delta) {} 
+
+	public UnitStateBase Copy()
+	{
+		return (UnitStateBase)MemberwiseClone();
+	}
 }
 
 public abstract class UnitStateFactory
